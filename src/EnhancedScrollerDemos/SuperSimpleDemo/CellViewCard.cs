@@ -26,5 +26,16 @@ namespace EnhancedScrollerDemos.SuperSimpleDemo
             // A null data object throws here; the cell keeps no other state.
             someTextText.text = data.someText;   
         }
+
+        /// <summary>
+        /// Displays a collection card: the card itself, how many copies are owned, and a check
+        /// when the card is in the deck (inside == 1).
+        /// </summary>
+        public void SetData(Card card, int quantity, int inside)
+        {
+            GetComponent<CardScript>().setCard(card);
+            transform.FindChild("Front").FindChild("TextQuantity").GetComponent<UnityEngine.UI.Text>().text = quantity + "x";
+            transform.FindChild("Front").FindChild("Check").gameObject.SetActive(inside == 1);
+        }
     }
 }

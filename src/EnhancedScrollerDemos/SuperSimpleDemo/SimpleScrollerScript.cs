@@ -97,7 +97,7 @@ namespace EnhancedScrollerDemos.SuperSimpleDemo
 
         public EnhancedScrollerCellView GetCellView(EnhancedScroller scroller, int dataIndex, int cellIndex)
         {
-            CellView cellView = scroller.GetCellView(cellViewPrefab) as CellView;
+            CellViewCard cellView = scroller.GetCellView(cellViewPrefab) as CellViewCard;
             cellView.name = "Cell " + dataIndex.ToString();
 
             cellView.SetData(_data[dataIndex], _quantity[dataIndex], _inside[dataIndex]);

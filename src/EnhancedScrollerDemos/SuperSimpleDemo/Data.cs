@@ -1,0 +1,10 @@
+namespace EnhancedScrollerDemos.SuperSimpleDemo
+{
+    /// <summary>
+    /// The text a demo cell displays.
+    /// </summary>
+    public class Data
+    {
+        public string someText;
+    }
+}

@@ -1,0 +1,77 @@
+// Stand-in for Unity's Transform and RectTransform: the object hierarchy (parent, children by name and
+// index) and plain positions (a world position is the parent's plus the local one; no rendering here).
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public class Transform : Component, IEnumerable
+	{
+		internal Transform parentT;
+		internal readonly List<Transform> children = new List<Transform>();
+		public Vector3 localPosition;
+		public Vector3 localScale = Vector3.one;
+		public Quaternion localRotation = Quaternion.identity;
+
+		public override Transform transform { get { return this; } }
+		public Transform parent { get { return parentT; } set { SetParent(value, true); } }
+		public Transform root { get { var t = this; while (t.parentT != null) t = t.parentT; return t; } }
+		public int childCount { get { return children.Count; } }
+
+		public Vector3 position
+		{
+			get { return parentT == null ? localPosition : parentT.position + localPosition; }
+			set { localPosition = parentT == null ? value : value - parentT.position; }
+		}
+		public Quaternion rotation { get { return localRotation; } set { localRotation = value; } }
+		public Vector3 eulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value.x, value.y, value.z); } }
+		public Vector3 localEulerAngles { get { return eulerAngles; } set { eulerAngles = value; } }
+		public void Rotate(Vector3 euler) { var e = localRotation.eulerAngles; localRotation = Quaternion.Euler(e.x + euler.x, e.y + euler.y, e.z + euler.z); }
+
+		public void SetParent(Transform p) { SetParent(p, true); }
+		public void SetParent(Transform p, bool worldPositionStays)
+		{
+			var world = position;
+			if (parentT != null) parentT.children.Remove(this);
+			else Engine.roots.Remove(gameObject);
+			parentT = p;
+			if (p != null) p.children.Add(this);
+			else Engine.roots.Add(gameObject);
+			if (worldPositionStays) position = world;
+			Engine.Refresh(gameObject);
+		}
+
+		public Transform GetChild(int index) { return children[index]; }
+		public Transform Find(string n)
+		{
+			var t = this;
+			foreach (var part in n.Split('/'))
+			{
+				t = t.children.FirstOrDefault(c => !c.gameObject.destroyed && c.gameObject.name == part);
+				if (t == null) return null;
+			}
+			return t;
+		}
+		public Transform FindChild(string n) { return Find(n); }
+		public int GetSiblingIndex() { return parentT == null ? 0 : parentT.children.IndexOf(this); }
+		public void SetSiblingIndex(int i)
+		{
+			if (parentT == null) return;
+			parentT.children.Remove(this);
+			parentT.children.Insert(System.Math.Max(0, System.Math.Min(i, parentT.children.Count)), this);
+		}
+		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
+		public void SetAsFirstSibling() { SetSiblingIndex(0); }
+		public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
+		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
+	}
+
+	public class RectTransform : Transform
+	{
+		public Vector2 sizeDelta = new Vector2(100, 100);
+		public Vector2 anchoredPosition { get { return new Vector2(localPosition.x, localPosition.y); } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
+		public Vector2 pivot = new Vector2(0.5f, 0.5f);
+		public Rect rect { get { return new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y); } }
+	}
+}

@@ -1,0 +1,88 @@
+// Stand-in for Unity's UI package (UnityEngine.UI) and its pointer events (UnityEngine.EventSystems):
+// components that keep their values; no layout or rendering here. The host sends the pointer events.
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+	public class Graphic : Behaviour
+	{
+		public Color color = Color.white;
+	}
+
+	public class Image : Graphic
+	{
+		public Sprite sprite;
+		public float fillAmount = 1f;
+	}
+
+	public class Text : Graphic
+	{
+		public string text = string.Empty;
+	}
+
+	public class Selectable : MonoBehaviour
+	{
+		public bool interactable = true;
+		bool pressed;
+		/// <summary>The host holds a selectable pressed while it sends a press.</summary>
+		public void SetPressed(bool value) { pressed = value; }
+		public bool IsPressed() { return pressed && interactable && isActiveAndEnabled; }
+	}
+
+	public class Button : Selectable
+	{
+		public Events.UnityEvent onClick = new Events.UnityEvent();
+	}
+
+	public class Toggle : Selectable
+	{
+		public bool isOn;
+	}
+
+	public class Slider : Selectable
+	{
+		public float minValue;
+		public float maxValue = 1f;
+		float val;
+		public float value { get { return val; } set { val = Mathf.Clamp(value, minValue, maxValue); } }
+		public float normalizedValue
+		{
+			get { return maxValue == minValue ? 0f : (val - minValue) / (maxValue - minValue); }
+			set { this.value = minValue + Mathf.Clamp01(value) * (maxValue - minValue); }
+		}
+	}
+
+	public class InputField : Selectable
+	{
+		public string text = string.Empty;
+	}
+
+	public class ScrollRect : Behaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
+	{
+		public Vector2 velocity;
+		public float horizontalNormalizedPosition;
+		public float verticalNormalizedPosition;
+		public bool dragging;
+		public void OnBeginDrag(PointerEventData eventData) { dragging = true; }
+		public void OnDrag(PointerEventData eventData) { }
+		public void OnEndDrag(PointerEventData eventData) { dragging = false; }
+	}
+}
+
+namespace UnityEngine.EventSystems
+{
+	public class BaseEventData { }
+	public class PointerEventData : BaseEventData
+	{
+		public Vector2 position;
+		public Vector2 pressPosition;
+		public Vector2 delta;
+		public GameObject pointerDrag;
+	}
+	public interface IEventSystemHandler { }
+	public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+	public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+	public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
+	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+}
