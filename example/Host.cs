@@ -102,28 +102,43 @@ namespace Example
 			if (t == typeof(int)) return int.Parse(arg, CultureInfo.InvariantCulture);
 			if (t == typeof(float)) return float.Parse(arg, CultureInfo.InvariantCulture);
 			if (t == typeof(bool)) return bool.Parse(arg);
-			if (t == typeof(GameObject)) return Find(arg);
-			if (typeof(Component).IsAssignableFrom(t)) return Find(arg).GetComponent(t);
+			if (t == typeof(GameObject)) return Engine.FindRoot(arg) ?? Find(arg);
+			if (typeof(Component).IsAssignableFrom(t)) return (Engine.FindRoot(arg) ?? Find(arg)).GetComponent(t);
 			throw new ArgumentException("Can't pass " + arg + " as " + t.Name);
 		}
 
-		/// <summary>A vertical drag from one object dropped on another, in Unity's order of events.</summary>
+		/// <summary>A vertical drag from one object dropped on another, in Unity's order of events: the
+		/// drag goes to the first object up from the pressed one that takes drags, the drop to the first
+		/// up from the target that takes drops.</summary>
 		public static void Drag(GameObject from, GameObject to)
 		{
 			var press = (Vector2)from.transform.position;
-			var data = new PointerEventData { pressPosition = press, position = press + new Vector2(0, 100), pointerDrag = from };
+			var data = new PointerEventData { pressPosition = press, position = press + new Vector2(0, 100) };
+			var dragged = Handlers<IDragHandler>(from).Select(h => ((Component)h).gameObject).FirstOrDefault();
+			data.pointerDrag = dragged;
 			Input.mousePosition = data.position;
-			foreach (var h in Handlers<IBeginDragHandler>(from)) h.OnBeginDrag(data);
+			if (dragged != null) Send<IBeginDragHandler>(dragged, h => h.OnBeginDrag(data));
 			Engine.Step();
 			data.position = to.transform.position;
 			Input.mousePosition = data.position;
-			foreach (var h in Handlers<IDragHandler>(from)) h.OnDrag(data);
+			if (dragged != null) Send<IDragHandler>(dragged, h => h.OnDrag(data));
 			Engine.Step();
-			foreach (var h in Handlers<IDropHandler>(to)) h.OnDrop(data);
-			foreach (var h in Handlers<IEndDragHandler>(from)) h.OnEndDrag(data);
+			var drop = Handlers<IDropHandler>(to).Select(h => ((Component)h).gameObject).FirstOrDefault();
+			if (drop != null) Send<IDropHandler>(drop, h => h.OnDrop(data));
+			if (dragged != null) Send<IEndDragHandler>(dragged, h => h.OnEndDrag(data));
 		}
 
-		/// <summary>The handlers of the first object up the hierarchy that has one, as Unity's events go.</summary>
+		/// <summary>An event to the enabled handlers of one object; a script's exception is logged, as in Unity.</summary>
+		static void Send<T>(GameObject go, Action<T> e)
+		{
+			foreach (var h in go.GetComponents<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled).ToList())
+			{
+				try { e(h); }
+				catch (Exception ex) { Engine.LogException(ex); }
+			}
+		}
+
+		/// <summary>The handlers of the first object up the hierarchy that has an enabled one.</summary>
 		static List<T> Handlers<T>(GameObject go)
 		{
 			for (var t = go.transform; t != null; t = t.parent)

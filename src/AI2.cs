@@ -188,7 +188,7 @@ public class AI2 : MonoBehaviour
         score += (bLast);
 
         score += card.GetSkillValue("ARMOR") * 4;
-        score += card.GetSkillValue("GROW") * 4;
+        score += card.GetSkillValue("GROWTH") * 4;
         score -= card.GetSkillValue("WEAKNESS") * 4;
         score -= card.GetSkillValue("PIERCE") * 4;
 

@@ -22,6 +22,7 @@ public class BoardScript : MonoBehaviour {
 	public void PlayCard(GameObject card)
 	{
 		card.GetComponent<CardScript>().isClickable = false;
+		card.GetComponent<CardScript>().position = int.Parse(this.transform.name);
 		card.transform.SetParent(this.transform);
 		card.transform.position = this.transform.position;
 		Color c = card.transform.FindChild("Back").GetComponent<UnityEngine.UI.Image>().color;

@@ -243,6 +243,7 @@ public class DeckEditScript : MonoBehaviour
         for (int i = first; i < last; i++)
         {
             GameObject cardObj = CollectionHolder.transform.GetChild(i2).gameObject;
+            cardObj.SetActive(true);
             i2++;
             Card cardTemp = XmlReaderScript.getCardFromID("" + foundCollectionSplit[i]);
             cardObj.GetComponent<CardScript>().setCard(cardTemp);
@@ -264,7 +265,6 @@ public class DeckEditScript : MonoBehaviour
             {
                 cardObj.GetComponent<CardScript>().ShowCheck(false);
             }
-            cardObj.SetActive(true);
         }
     }
 

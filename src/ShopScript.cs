@@ -57,7 +57,7 @@ public class ShopScript : MonoBehaviour {
     public void GetACard()
     {
         cardPrefab.SetActive(true);
-        int lcard = (int)UnityEngine.Random.Range(0, collectionSplit.Length + 1);
+        int lcard = (int)UnityEngine.Random.Range(0, collectionSplit.Length);
         Card scard = XmlReaderScript.getCardFromID("" + lcard);
         cardPrefab.GetComponent<CardScript>().setCard(scard);
     }

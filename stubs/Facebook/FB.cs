@@ -18,12 +18,13 @@ namespace Facebook.Unity
 		{
 			public bool Cancelled { get { return false; } }
 			public string Error { get { return null; } }
-			public string PostId { get; set; }
+			public string PostId { get { return null; } }
 		}
 
 		public static void ShareLink(Uri contentURL, string contentTitle, string contentDescription, Uri photoURL, FacebookDelegate<IShareResult> callback)
 		{
-			callback(new ShareResult { PostId = "local-post" });
+			// A share dialog completes without a post id (none is given without publish rights).
+			callback(new ShareResult());
 		}
 	}
 }

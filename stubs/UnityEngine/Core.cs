@@ -63,6 +63,8 @@ namespace UnityEngine
 	{
 		public string text;
 		public TextAsset(string text) { this.text = text; }
+		/// <summary>As in Unity, a text asset reads as its text.</summary>
+		public override string ToString() { return text; }
 	}
 
 	/// <summary>A blank placeholder: there is no art here, only the sprite's name.</summary>

@@ -40,6 +40,9 @@ namespace UnityEngine
 			prefabs[name] = prefab;
 		}
 
+		/// <summary>A root object of the scene by name, active or not (as an inspector field points at it).</summary>
+		public static GameObject FindRoot(string name) { return roots.FirstOrDefault(r => r.name == name && !r.destroyed); }
+
 		/// <summary>Runs a builder with Awake/OnEnable held back until all of it is wired, as a loaded scene.</summary>
 		public static void Build(Action build)
 		{

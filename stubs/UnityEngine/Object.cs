@@ -71,7 +71,7 @@ namespace UnityEngine
 			{
 				if (destroyed || !activeSelf_) return false;
 				var p = transform.parentT;
-				if (p == null) return !asset && Engine.roots.Contains(this);
+				if (p == null) return !asset;
 				return p.gameObject.activeInHierarchy;
 			}
 		}

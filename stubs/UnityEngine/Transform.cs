@@ -33,6 +33,8 @@ namespace UnityEngine
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			var world = position;
+			// The same parent again keeps the object where it is among its siblings, as in Unity.
+			if (p != null && p == parentT) return;
 			if (parentT != null) parentT.children.Remove(this);
 			else Engine.roots.Remove(gameObject);
 			parentT = p;

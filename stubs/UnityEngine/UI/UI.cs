@@ -32,6 +32,8 @@ namespace UnityEngine.UI
 	public class Button : Selectable
 	{
 		public Events.UnityEvent onClick = new Events.UnityEvent();
+		/// <summary>A tap, as Unity's Button.Press: the onClick calls of an active, interactable button.</summary>
+		void Press() { if (isActiveAndEnabled && interactable) onClick.Invoke(); }
 	}
 
 	public class Toggle : Selectable
@@ -54,7 +56,8 @@ namespace UnityEngine.UI
 
 	public class InputField : Selectable
 	{
-		public string text = string.Empty;
+		/// <summary>A property as in Unity, so that typing reaches it as a call (set_text).</summary>
+		public string text { get; set; } = string.Empty;
 	}
 
 	public class ScrollRect : Behaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
