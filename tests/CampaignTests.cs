@@ -11,9 +11,7 @@ public class CampaignTests : SceneTest
 	void OpenCampaign()
 	{
 		Open("Lobby");
-		var sm = Host.Find("CanvasMenu/SceneManagers").GetComponent<SceneManagers>();
-		sm.ChangeScene(sm.CampaignScene);   // the menu's campaign button
-		Host.Run(10f);
+		Do("CanvasMenu/SceneManagers.ChangeScene=CampaignScene");
 	}
 
 	static string Banner()

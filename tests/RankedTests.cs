@@ -59,6 +59,7 @@ public class RankedTests : SceneTest
 	{
 		Open("Lobby");
 		Do("Canvas/ButtonPlay.Press");
+		Do("wait=5");   // the opponent from the server is found and the match is on
 		Do("Canvas/ButtonSurrender.Press");
 		Assert.Equal("DEFEAT", Txt(Center + "Banner/Text"));
 		int lost = Utils.GetEloAfterLose(1000, 1050);
