@@ -8,14 +8,12 @@ public static class OneSignal
 	public delegate void IdsAvailableCallback(string playerID, string pushToken);
 	public delegate void OnPostNotificationSuccess(Dictionary<string, object> response);
 	public delegate void OnPostNotificationFailure(Dictionary<string, object> response);
-	public static readonly List<Dictionary<string, object>> Posted = new List<Dictionary<string, object>>();
 
 	public static void ClearOneSignalNotifications() { }
 	public static void IdsAvailable(IdsAvailableCallback callback) { callback("local-player", string.Empty); }
 	public static void PostNotification(Dictionary<string, object> data, OnPostNotificationSuccess success, OnPostNotificationFailure failure)
 	{
-		Posted.Add(data);
-		success(new Dictionary<string, object> { { "id", "local-" + Posted.Count } });
+		success(new Dictionary<string, object> { { "id", "local" } });
 	}
 }
 

@@ -42,7 +42,6 @@ public class RoomOptions
 public class PhotonPlayer
 {
 	public int ID;
-	public string NickName;
 }
 
 public class Room

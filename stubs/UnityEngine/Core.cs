@@ -23,19 +23,17 @@ namespace UnityEngine
 	}
 
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-	public enum RuntimePlatform { Android, IPhonePlayer, LinuxPlayer, WindowsEditor }
+	public enum RuntimePlatform { Android }
 
 	public static class Application
 	{
 		public static bool runInBackground;
 		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static RuntimePlatform platform = RuntimePlatform.Android;
-		public static readonly List<string> OpenedURLs = new List<string>();
-		public static void OpenURL(string url) { OpenedURLs.Add(url); Debug.Log("OpenURL " + url); }
-		public static void Quit() { }
+		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 	}
 
-	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+	public static class SleepTimeout { public const int NeverSleep = -1; }
 	public static class Screen { public static int sleepTimeout; public static int width = 1080; public static int height = 1920; }
 	public static class Handheld { public static void Vibrate() { } }
 
@@ -45,14 +43,10 @@ namespace UnityEngine
 		static readonly Dictionary<string, object> values = new Dictionary<string, object>();
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int def) { object v; return values.TryGetValue(key, out v) && v is int i ? i : def; }
-		public static float GetFloat(string key, float def = 0f) { object v; return values.TryGetValue(key, out v) && v is float f ? f : def; }
 		public static string GetString(string key) { return GetString(key, string.Empty); }
 		public static string GetString(string key, string def) { object v; return values.TryGetValue(key, out v) && v is string s ? s : def; }
 		public static void SetInt(string key, int value) { values[key] = value; }
-		public static void SetFloat(string key, float value) { values[key] = value; }
 		public static void SetString(string key, string value) { values[key] = value; }
-		public static bool HasKey(string key) { return values.ContainsKey(key); }
-		public static void DeleteKey(string key) { values.Remove(key); }
 		public static void DeleteAll() { values.Clear(); }
 		public static void Save() { }
 		/// <summary>Every key and value, sorted by key (the host prints them).</summary>
@@ -145,7 +139,7 @@ namespace UnityEngine
 	public enum WrapMode { Default, Once, Loop, PingPong, ClampForever }
 
 	public class Collider2D : Behaviour { }
-	public class Canvas : Behaviour { public bool overrideSorting; public int sortingOrder; }
+	public class Canvas : Behaviour { public bool overrideSorting; }
 	public class CanvasGroup : Component { public float alpha = 1f; public bool blocksRaycasts = true; public bool interactable = true; }
 
 	public static class JsonUtility

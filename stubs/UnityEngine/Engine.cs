@@ -28,7 +28,7 @@ namespace UnityEngine
 		/// <summary>Set when a scene without a builder was loaded: the run ends there.</summary>
 		public static string MissingScene;
 		public static string ActiveScene = string.Empty;
-		public static int Frame;
+		static int Frame;
 
 		/// <summary>Registers a prefab for Resources.Load; the object leaves the scene.</summary>
 		public static void RegisterPrefab(string name, GameObject prefab)
@@ -57,7 +57,7 @@ namespace UnityEngine
 		/// <summary>Loads a scene at once (the host's first scene).</summary>
 		public static void LoadSceneNow(string name)
 		{
-			foreach (var r in roots.ToList()) if (!r.keep) DestroyNow(r);
+			foreach (var r in roots.ToList()) DestroyNow(r);
 			ActiveScene = name;
 			Action b;
 			if (SceneBuilders.TryGetValue(name, out b)) Build(b);
@@ -114,7 +114,6 @@ namespace UnityEngine
 			var w = c.waiting;
 			if (w is WaitForSeconds) return Time.time + 1e-4f >= c.resumeAt && Frame > c.yieldedFrame;
 			if (w is Coroutine co) return co.done;
-			if (w is CustomYieldInstruction cy) return !cy.keepWaiting;
 			return Frame > c.yieldedFrame;
 		}
 
@@ -142,7 +141,7 @@ namespace UnityEngine
 				if (c.done) return;
 				if (!more) { c.stack.Pop(); continue; }
 				var y = c.stack.Peek().Current;
-				if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { c.stack.Push(nested); continue; }
+				if (y is IEnumerator nested) { c.stack.Push(nested); continue; }
 				c.waiting = y;
 				c.yieldedFrame = Frame;
 				if (y is WaitForSeconds ws) c.resumeAt = Time.time + ws.seconds;
@@ -341,7 +340,7 @@ namespace UnityEngine
 		static bool Serialized(FieldInfo f)
 		{
 			if (f.IsInitOnly || f.IsNotSerialized) return false;
-			if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) return false;
+			if (!f.IsPublic) return false;
 			return SerializableType(f.FieldType);
 		}
 

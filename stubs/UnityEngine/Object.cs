@@ -30,7 +30,6 @@ namespace UnityEngine
 
 		public static void Destroy(Object o) { Destroy(o, 0f); }
 		public static void Destroy(Object o, float t) { if (o) Engine.QueueDestroy(o, Time.time + t); }
-		public static void DontDestroyOnLoad(Object o) { var go = o as GameObject ?? (o as Component)?.gameObject; if (go != null) go.transform.root.gameObject.keep = true; }
 
 		public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null, null, false); }
 		public static Object Instantiate(Object original) { return Engine.Clone(original, null, null, false); }
@@ -38,15 +37,12 @@ namespace UnityEngine
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Engine.Clone(original, position, null, false); }
 		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Engine.Clone(original, null, parent, false); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Engine.Clone(original, position, parent, true); }
-
-		public static T FindObjectOfType<T>() where T : Object { return Engine.AllObjects().SelectMany(g => g.components).OfType<T>().FirstOrDefault(); }
 	}
 
 	public class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
 		internal bool activeSelf_ = true;
-		internal bool keep;
 		internal bool asset;
 		public string tag = "Untagged";
 		public int layer;
@@ -126,7 +122,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) { return Engine.AllObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy); }
 	}
 
 	public class Component : Object
@@ -200,12 +195,6 @@ namespace UnityEngine
 			var m = Engine.FindMethod(GetType(), methodName, 1);
 			return Engine.StartCoroutine(this, (IEnumerator)m.Invoke(this, new[] { value }), methodName);
 		}
-		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.methodName == methodName); }
-		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.stack.Count > 0 && c.stack.First() == routine || c.root == routine); }
-		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
-		public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
-		public void Invoke(string methodName, float time) { StartCoroutine(InvokeLater(methodName, time)); }
-		IEnumerator InvokeLater(string methodName, float time) { yield return new WaitForSeconds(time); Engine.Invoke(this, methodName, new object[0]); }
 		public static void print(object message) { Debug.Log(message); }
 	}
 
@@ -222,26 +211,14 @@ namespace UnityEngine
 	}
 
 	public class YieldInstruction { }
-	public class CustomYieldInstruction : IEnumerator
-	{
-		public virtual bool keepWaiting { get { return false; } }
-		public object Current { get { return null; } }
-		public bool MoveNext() { return keepWaiting; }
-		public void Reset() { }
-	}
 
 	public sealed class WaitForSeconds : YieldInstruction
 	{
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
 
 	[AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
 	[AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string t) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float a, float b) { } }
 	[AttributeUsage(AttributeTargets.Class)] public class DisallowMultipleComponent : Attribute { }
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
 }

@@ -39,28 +39,23 @@ namespace UnityEngine.Advertisements
 	{
 		/// <summary>No ad network here: nothing is ready unless a test sets this.</summary>
 		public static bool TestReady;
-		public static ShowResult TestResult = ShowResult.Finished;
 		public static bool IsReady(string placement) { return TestReady; }
 		public static bool IsReady() { return TestReady; }
 		public static void Show(string placement, ShowOptions options)
 		{
 			if (!TestReady) { options?.resultCallback?.Invoke(ShowResult.Failed); return; }
-			options?.resultCallback?.Invoke(TestResult);
+			options?.resultCallback?.Invoke(ShowResult.Finished);
 		}
 	}
 }
 
 namespace UnityEngine.Purchasing
 {
-	public class ProductDefinition { public string id; public ProductDefinition(string id) { this.id = id; } }
 	/// <summary>A store product; only a test's own call of a purchase callback hands one over.</summary>
 	public class Product
 	{
-		public ProductDefinition definition;
-		public bool hasReceipt;
-		public string receipt;
-		public string transactionID;
-		public Product(string id) { definition = new ProductDefinition(id); }
+		public string id;
+		public Product(string id) { this.id = id; }
 	}
 }
 
@@ -71,7 +66,6 @@ namespace UnityEngine.Events
 	{
 		readonly List<Action> listeners = new List<Action>();
 		public void AddListener(Action a) { listeners.Add(a); }
-		public void RemoveAllListeners() { listeners.Clear(); }
 		public void Invoke() { foreach (var a in listeners.ToArray()) a(); }
 	}
 	public class UnityEvent<T>

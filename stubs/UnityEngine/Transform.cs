@@ -26,7 +26,6 @@ namespace UnityEngine
 		}
 		public Quaternion rotation { get { return localRotation; } set { localRotation = value; } }
 		public Vector3 eulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value.x, value.y, value.z); } }
-		public Vector3 localEulerAngles { get { return eulerAngles; } set { eulerAngles = value; } }
 		public void Rotate(Vector3 euler) { var e = localRotation.eulerAngles; localRotation = Quaternion.Euler(e.x + euler.x, e.y + euler.y, e.z + euler.z); }
 
 		public void SetParent(Transform p) { SetParent(p, true); }
@@ -56,24 +55,18 @@ namespace UnityEngine
 			return t;
 		}
 		public Transform FindChild(string n) { return Find(n); }
-		public int GetSiblingIndex() { return parentT == null ? 0 : parentT.children.IndexOf(this); }
 		public void SetSiblingIndex(int i)
 		{
 			if (parentT == null) return;
 			parentT.children.Remove(this);
 			parentT.children.Insert(System.Math.Max(0, System.Math.Min(i, parentT.children.Count)), this);
 		}
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 	}
 
 	public class RectTransform : Transform
 	{
 		public Vector2 sizeDelta = new Vector2(100, 100);
-		public Vector2 anchoredPosition { get { return new Vector2(localPosition.x, localPosition.y); } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
 		public Vector2 pivot = new Vector2(0.5f, 0.5f);
-		public Rect rect { get { return new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y); } }
 	}
 }

@@ -16,7 +16,6 @@ namespace UnityEngine
 		public string url;
 		public string text = string.Empty;
 		public string error;
-		public bool isDone = true;
 
 		public WWW(string url)
 		{

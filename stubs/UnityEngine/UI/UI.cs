@@ -12,7 +12,6 @@ namespace UnityEngine.UI
 	public class Image : Graphic
 	{
 		public Sprite sprite;
-		public float fillAmount = 1f;
 	}
 
 	public class Text : Graphic
@@ -23,10 +22,8 @@ namespace UnityEngine.UI
 	public class Selectable : MonoBehaviour
 	{
 		public bool interactable = true;
-		bool pressed;
-		/// <summary>The host holds a selectable pressed while it sends a press.</summary>
-		public void SetPressed(bool value) { pressed = value; }
-		public bool IsPressed() { return pressed && interactable && isActiveAndEnabled; }
+		/// <summary>No pointer is held down here: a tap is a whole click.</summary>
+		public bool IsPressed() { return false; }
 	}
 
 	public class Button : Selectable
@@ -64,7 +61,6 @@ namespace UnityEngine.UI
 	{
 		public Vector2 velocity;
 		public float horizontalNormalizedPosition;
-		public float verticalNormalizedPosition;
 		public bool dragging;
 		public void OnBeginDrag(PointerEventData eventData) { dragging = true; }
 		public void OnDrag(PointerEventData eventData) { }
@@ -74,18 +70,14 @@ namespace UnityEngine.UI
 
 namespace UnityEngine.EventSystems
 {
-	public class BaseEventData { }
-	public class PointerEventData : BaseEventData
+	public class PointerEventData
 	{
 		public Vector2 position;
 		public Vector2 pressPosition;
-		public Vector2 delta;
 		public GameObject pointerDrag;
 	}
-	public interface IEventSystemHandler { }
-	public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
-	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-	public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
-	public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
-	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+	public interface IBeginDragHandler { void OnBeginDrag(PointerEventData eventData); }
+	public interface IDragHandler { void OnDrag(PointerEventData eventData); }
+	public interface IEndDragHandler { void OnEndDrag(PointerEventData eventData); }
+	public interface IDropHandler { void OnDrop(PointerEventData eventData); }
 }
