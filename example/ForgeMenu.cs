@@ -12,7 +12,6 @@ namespace Example
 		public static void Build(GameObject root)
 		{
 			var canvas = B.Child(root, "Canvas");
-			B.Obj("Main Camera", root, typeof(Camera)).tag = "MainCamera";
 			var forgeScene = B.Add<ForgeSceneScript>(canvas);
 			var topBar = TopBar(canvas);
 			var sm = GameObject.Find("SceneManagers").GetComponent<SceneManagers>();

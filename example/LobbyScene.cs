@@ -11,6 +11,7 @@ namespace Example
 
 		public static void Build()
 		{
+			B.Obj("Main Camera", (Transform)null, typeof(Camera)).tag = "MainCamera";
 			var menuCanvas = B.Obj("CanvasMenu", (Transform)null, typeof(Canvas));
 			var managers = B.Obj("SceneManagers", menuCanvas, typeof(SceneManagers)).GetComponent<SceneManagers>();
 			var menu = B.Obj("Menu", menuCanvas);

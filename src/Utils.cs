@@ -83,20 +83,13 @@ public static class Utils {
 	/// Adds delta copies of card id to the Collection; a count never goes below 0.
 	/// </summary>
 	public static void ModifyCollection(int id, int delta) {
-		List<string> counts = new List<string>(FromStringToArray(PlayerPrefs.GetString("Collection")));
-		while (counts.Count <= id) {
-			counts.Add("0");
-		}
-		int quantity;
-		if (!int.TryParse(counts[id], out quantity)) {
-			quantity = 0;
-		}
-		quantity += delta;
+		string[] counts = FromStringToArray(PlayerPrefs.GetString("Collection"));
+		int quantity = int.Parse(counts[id]) + delta;
 		if (quantity < 0) {
 			quantity = 0;
 		}
 		counts[id] = quantity + "";
-		PlayerPrefs.SetString("Collection", string.Join(",", counts.ToArray()));
+		PlayerPrefs.SetString("Collection", string.Join(",", counts));
 		Debug.Log("Collection: card " + id + " now " + quantity);
 	}
 
@@ -115,11 +108,7 @@ public static class Utils {
 		}
 		List<int> seen = new List<int>();
 		for (int i = 0; i < ids.Length; i++) {
-			int id;
-			if (!int.TryParse(ids[i], out id)) {
-				Debug.Log("Deck not valid: bad id " + ids[i]);
-				return false;
-			}
+			int id = int.Parse(ids[i]);
 			if (seen.Contains(id)) {
 				Debug.Log("Deck not valid: card " + id + " twice");
 				return false;

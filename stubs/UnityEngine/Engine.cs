@@ -259,7 +259,7 @@ namespace UnityEngine
 			foreach (var b in behaviours.ToList()) if (b.live && !b.destroyed) Call(b, name, args);
 		}
 
-		/// <summary>Calls a method by name on a behaviour, as SendMessage and Unity's callbacks do.</summary>
+		/// <summary>Calls a method by name on a behaviour, as Unity's callbacks do.</summary>
 		public static object Invoke(MonoBehaviour b, string name, object[] args) { return Call(b, name, args); }
 
 		/// <summary>Unity logs an exception of a script and goes on with the frame.</summary>
@@ -297,7 +297,7 @@ namespace UnityEngine
 
 		static GameObject CloneTree(GameObject src, Dictionary<object, object> map)
 		{
-			var g = new GameObject(src.name) { activeSelf_ = src.activeSelf_, tag = src.tag, layer = src.layer };
+			var g = new GameObject(src.name) { activeSelf_ = src.activeSelf_, tag = src.tag };
 			map[src] = g;
 			var st = (RectTransform)src.transform;
 			var dt = (RectTransform)g.transform;

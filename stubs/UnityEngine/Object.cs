@@ -45,7 +45,6 @@ namespace UnityEngine
 		internal bool activeSelf_ = true;
 		internal bool asset;
 		public string tag = "Untagged";
-		public int layer;
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
@@ -56,7 +55,6 @@ namespace UnityEngine
 			components.Add(t);
 			Engine.roots.Add(this);
 		}
-		public GameObject(string name, params Type[] types) : this(name) { foreach (var ty in types) AddComponent(ty); }
 
 		public Transform transform { get { return (Transform)components[0]; } }
 		public GameObject gameObject { get { return this; } }
@@ -93,13 +91,9 @@ namespace UnityEngine
 		public Component GetComponent(Type t) { return transform.GetComponent(t); }
 		public T[] GetComponents<T>() { return transform.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return transform.GetComponentInChildren<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return transform.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return transform.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return transform.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return transform.GetComponentInParent<T>(); }
 
-		public void SendMessage(string method) { transform.SendMessage(method, null); }
-		public void SendMessage(string method, object value) { transform.SendMessage(method, value); }
 
 		/// <summary>An active object anywhere in the loaded scene, by name.</summary>
 		public static GameObject Find(string name)
@@ -140,20 +134,19 @@ namespace UnityEngine
 			return null;
 		}
 		public T[] GetComponents<T>() { return go.components.Where(c => !c.destroyed).OfType<T>().ToArray(); }
-		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
-		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive)
+		public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>().FirstOrDefault(); }
+		/// <summary>The components of this object and its active children, as Unity gives them.</summary>
+		public T[] GetComponentsInChildren<T>()
 		{
 			var list = new List<T>();
-			Collect(go, list, includeInactive);
+			Collect(go, list);
 			return list.ToArray();
 		}
-		static void Collect<T>(GameObject g, List<T> list, bool inactive)
+		static void Collect<T>(GameObject g, List<T> list)
 		{
-			if (g.destroyed || (!inactive && !g.activeInHierarchy && !(g.asset && g.activeSelf_))) return;
+			if (!g.activeInHierarchy) return;
 			list.AddRange(g.components.Where(c => !c.destroyed).OfType<T>());
-			foreach (var c in g.transform.children.ToList()) Collect(c.gameObject, list, inactive);
+			foreach (var c in g.transform.children.ToList()) Collect(c.gameObject, list);
 		}
 		public T GetComponentInParent<T>()
 		{
@@ -163,12 +156,6 @@ namespace UnityEngine
 				if (c != null) return c;
 			}
 			return default(T);
-		}
-
-		public void SendMessage(string method) { SendMessage(method, null); }
-		public void SendMessage(string method, object value)
-		{
-			foreach (var c in go.components.OfType<MonoBehaviour>().ToList()) Engine.Invoke(c, method, value == null ? new object[0] : new[] { value });
 		}
 	}
 
@@ -189,11 +176,6 @@ namespace UnityEngine
 			var m = Engine.FindMethod(GetType(), methodName, 0);
 			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
 			return Engine.StartCoroutine(this, (IEnumerator)m.Invoke(this, null), methodName);
-		}
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			var m = Engine.FindMethod(GetType(), methodName, 1);
-			return Engine.StartCoroutine(this, (IEnumerator)m.Invoke(this, new[] { value }), methodName);
 		}
 		public static void print(object message) { Debug.Log(message); }
 	}

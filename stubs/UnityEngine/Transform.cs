@@ -16,7 +16,6 @@ namespace UnityEngine
 
 		public override Transform transform { get { return this; } }
 		public Transform parent { get { return parentT; } set { SetParent(value, true); } }
-		public Transform root { get { var t = this; while (t.parentT != null) t = t.parentT; return t; } }
 		public int childCount { get { return children.Count; } }
 
 		public Vector3 position
