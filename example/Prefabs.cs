@@ -67,7 +67,7 @@ namespace Example
 			var script = d.GetComponent<GenericAlertScript>();
 			script.Title = B.Tmp("Title", d);
 			script.Content = B.Tmp("Content", d);
-			B.Button("ButtonOk", d, "OK");
+			B.Button("ButtonOk", d, "OK").onClick.AddListener(script.DestroyMe);
 			return d;
 		}
 	}

@@ -10,9 +10,9 @@ namespace Example
 	{
 		public static int Main(string[] args)
 		{
-			if (args.Length == 0)
+			if (args.Length == 0 || args[0] != "Lobby")
 			{
-				Console.WriteLine("usage: dotnet run --project example -- <Lobby|Game> [step ...]");
+				Console.WriteLine("usage: dotnet run --project example -- Lobby [step ...]");
 				return 1;
 			}
 			using (var server = GameServer.Server.Start())

@@ -133,7 +133,8 @@ public class LobbyTests : SceneTest
 		Do("LobbyScript.RegisterMail");
 		Assert.Contains("Content: THE ENTERED MAIL IS NOT VALID!", Show("Canvas"));
 		Assert.Equal("", Player.Mail);
-		Do("GenericAlert(Clone).DestroyMe");
+		Do("GenericAlert(Clone)/ButtonOk.Press");
+		Assert.Null(GameObject.Find("GenericAlert(Clone)"));
 
 		Do("Canvas/PanelMail/Panel/InputField.set_text=Player @Example.com");
 		Do("LobbyScript.RegisterMail");

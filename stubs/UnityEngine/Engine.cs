@@ -357,6 +357,7 @@ namespace UnityEngine
 			if (v == null) return null;
 			object m;
 			if (v is Object && map.TryGetValue(v, out m)) return m;
+			if (v is Events.UnityEvent ev) return ev.Copy(map);
 			if (v is Array a && typeof(Object).IsAssignableFrom(a.GetType().GetElementType()))
 			{
 				var n = (Array)a.Clone();

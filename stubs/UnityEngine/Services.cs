@@ -67,6 +67,14 @@ namespace UnityEngine.Events
 		readonly List<Action> listeners = new List<Action>();
 		public void AddListener(Action a) { listeners.Add(a); }
 		public void Invoke() { foreach (var a in listeners.ToArray()) a(); }
+		/// <summary>A copy for an instantiated tree: a call on a component of the tree goes to its copy.</summary>
+		internal UnityEvent Copy(IDictionary<object, object> map)
+		{
+			var e = new UnityEvent();
+			object t;
+			foreach (var a in listeners) e.listeners.Add(a.Target != null && map.TryGetValue(a.Target, out t) ? (Action)Delegate.CreateDelegate(typeof(Action), t, a.Method) : a);
+			return e;
+		}
 	}
 	public class UnityEvent<T>
 	{
