@@ -63,6 +63,7 @@ public class AI2 : MonoBehaviour
         moves++;
         Debug.Log("----------------- BOT MOVE #" + moves + " -----------------");
         movesLeft = GetTurnLeft();
+        isLastMoveBot = true;
         if ((movesLeft) % 2 == 0) { //EVEN MOVES LEFT -----> TRY TO TAKE LAST MOVE!!!
             isLastMoveBot = false;
             Debug.Log("EVEN MOVES LEFT ---> TRY TO TAKE LAST MOVE");
@@ -219,7 +220,7 @@ public class AI2 : MonoBehaviour
                 cardsLife.Add(Board.transform.FindChild(j + "").GetComponentInChildren<CardScript>().card.life);
 
         while (isDisap)
-            CountDisapCards(cardsLife, cardsToDis, turnLeft);
+            CountDisapCards(cardsLife, cardsToDis, turnLeft + cardsToDis.Count);
 
         Debug.Log("Turn Left: " + (boardFreeSlots.Count + cardsToDis.Count));
 

@@ -28,12 +28,12 @@ public class AchievScript : MonoBehaviour
 
     IEnumerator UpdateAchiev() {
         Debug.Log("CheckAchiev: " + PlayerPrefs.GetInt("Id"));
-        WWW www = new WWW("http://www.cardgame-server.example/triadb_php/achiev.php?id=" + PlayerPrefs.GetInt("Id"));
+        WWW www = new WWW("https://www.cardgame-server.example/triadb_php/achiev.php?id=" + PlayerPrefs.GetInt("Id"));
         yield return www;
 
         Debug.Log("CheckAchiev: " + www.text);
 
-        if (www.text == ("-1")) {
+        if (www.text == ("-1") || www.text == string.Empty) {
             SceneManager.LoadScene("Login");
         }
         else {
@@ -158,7 +158,7 @@ public class AchievScript : MonoBehaviour
                         achievNotDone++;
                         HideBar(ScrollV.transform.FindChild("ac_" + i).gameObject);
                     }
-                    else SetBar(ScrollV.transform.FindChild("ac_" + i).gameObject, PlayerPrefsElite.GetInt("CardEpic"), 2);
+                    else SetBar(ScrollV.transform.FindChild("ac_" + i).gameObject, PlayerPrefsElite.GetInt("CardEpic"), 3);
                 }
                 if (i == 13) {
                     if (PlayerPrefsElite.GetInt("CardEpic") > 4) {
@@ -166,7 +166,7 @@ public class AchievScript : MonoBehaviour
                         achievNotDone++;
                         HideBar(ScrollV.transform.FindChild("ac_" + i).gameObject);
                     }
-                    else SetBar(ScrollV.transform.FindChild("ac_" + i).gameObject, PlayerPrefsElite.GetInt("CardEpic"), 3);
+                    else SetBar(ScrollV.transform.FindChild("ac_" + i).gameObject, PlayerPrefsElite.GetInt("CardEpic"), 5);
                 }
                 if (i == 14) {
                     if (PlayerPrefsElite.GetInt("Evo") > 0) {
@@ -306,14 +306,14 @@ public class AchievScript : MonoBehaviour
     }
 
     IEnumerator SetAchiev() {
-        WWW www = new WWW("http://www.cardgame-server.example/triadb_php/crypt_key.php");
+        WWW www = new WWW("https://www.cardgame-server.example/triadb_php/crypt_key.php");
         yield return www;
         if (www.text == "-1") {
             SceneManager.LoadScene("Login");
         }
         else {
             string idKey = www.text;
-            string call = "http://www.cardgame-server.example/triadb_php/achiev_redeem.php?id_user=" + PlayerPrefs.GetInt("Id") +
+            string call = "https://www.cardgame-server.example/triadb_php/achiev_redeem.php?id_user=" + PlayerPrefs.GetInt("Id") +
                                                                                         "&id_achiev=" + idAchiev +
                                                                                         "&gold=" + PlayerPrefs.GetInt("Gold") +
                                                                                         "&gem=" + PlayerPrefs.GetInt("Gem") +

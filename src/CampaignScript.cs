@@ -88,7 +88,7 @@ public class CampaignScript : MonoBehaviour {
 	{
 		GameObject.Find ("Canvas").transform.FindChild ("PanelLoading").gameObject.SetActive (true);
 
-		WWW www = new WWW ("http://game.example/php/crypt_key.php");
+		WWW www = new WWW ("https://game.example/php/crypt_key.php");
 		yield return www;
 		if (www.text == "-1") 
 		{
@@ -99,7 +99,7 @@ public class CampaignScript : MonoBehaviour {
 			var id_key = www.text;
 
 			//SAVE WORLD
-			var call = "http://game.example/php/updateWorld.php?id=" + PlayerPrefs.GetInt("Id") +"&world="+(pageCarusel+1)+"&unlocked=1&id_key=" + id_key + "&key=" + Utils.GeneratePass (id_key);
+			var call = "https://game.example/php/updateWorld.php?id=" + PlayerPrefs.GetInt("Id") +"&world="+(pageCarusel+1)+"&unlocked=1&id_key=" + id_key + "&key=" + Utils.GeneratePass (id_key);
 			www = new WWW (call + "&crypt=" + Utils.GeneratePass(call));
 			yield return www;
 			Debug.Log("SaveWorlds " + www.text);
@@ -126,12 +126,14 @@ public class CampaignScript : MonoBehaviour {
 
 		//READ FROM SERVER
 		Debug.Log("CheckWorld: " + PlayerPrefs.GetInt ("Id"));
-		WWW www = new WWW("http://game.example/php/worldV2.php?id=" + PlayerPrefs.GetInt("Id"));
+		WWW www = new WWW("https://game.example/php/worldV2.php?id=" + PlayerPrefs.GetInt("Id"));
 		yield return www;
 		Debug.Log("CheckWorld: " + www.text);
-		if (www.text == "-1") 
+		if (www.text == "-1" || www.text == String.Empty) 
 		{
 			Debug.Log("No worlds");
+			GameObject.Find ("Canvas").transform.FindChild ("PanelLoading").gameObject.SetActive (false);
+			endLoading = true;
 		}
 		else 
 		{

@@ -271,9 +271,9 @@ public class CardScript : MonoBehaviour {
     }
 
     public void setCardEnemy(Card input) {
+        setCard(input);
         isPlayer = false;
         GetComponent<DragHandler>().enabled = false;
-        setCard(input);
     }
 
     /// <summary>
@@ -383,8 +383,7 @@ public class CardScript : MonoBehaviour {
     /// </summary>
     public void eatedCard() {
         changeOwner();
-        // The x and y come from the world position but are written as a local position.
-        transform.localPosition = new Vector3(transform.position.x, transform.position.y, -17500f);
+        transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, -17500f);
         for (int i = 0; i < GetComponents<DOTweenAnimation>().Length; i++) {
             GetComponents<DOTweenAnimation>()[i].DORestart();
         }

@@ -96,6 +96,8 @@ public class DeckEditScript : MonoBehaviour
         if (foundCollectionSplit.Length % 9 > 0) { pagNumTotal++; }
         UnityEngine.Debug.Log("Page Numbers # " + pagNumTotal);
         TextPage.text = "1/" + pagNumTotal;
+        if (pagNumTotal == 0)
+            TextPage.text = "0/" + pagNumTotal;
         foundCollectionSplit = OrderCardList(foundCollectionSplit);
         GetPage(currentPage);
 
@@ -419,7 +421,7 @@ public class DeckEditScript : MonoBehaviour
     {
         GameObject.Find("Canvas").transform.FindChild("PanelLoading").gameObject.SetActive(true);
 
-        WWW www = new WWW("http://www.cardgame.example/php/check_device.php?id=" + PlayerPrefs.GetInt("Id"));
+        WWW www = new WWW("https://www.cardgame.example/php/check_device.php?id=" + PlayerPrefs.GetInt("Id"));
         yield return www;
 
 
@@ -427,7 +429,7 @@ public class DeckEditScript : MonoBehaviour
         if (www.text == PlayerPrefs.GetString("Id_Dev"))
         {
             //CRYPT_KEY
-            www = new WWW("http://www.cardgame.example/php/crypt_key.php");
+            www = new WWW("https://www.cardgame.example/php/crypt_key.php");
             yield return www;
             if (www.text == "-1") //Key errata!!!
             {
@@ -436,7 +438,7 @@ public class DeckEditScript : MonoBehaviour
             else //Key OK!!!
             {
                 string id_key = www.text;
-                string toCall = "http://www.cardgame.example/php/updateGeneric.php?id=" + PlayerPrefs.GetInt("Id") + "&deck0=" + deckToSave + "&id_key=" + id_key + "&key=" + Utils.GeneratePass(id_key);
+                string toCall = "https://www.cardgame.example/php/updateGeneric.php?id=" + PlayerPrefs.GetInt("Id") + "&deck0=" + deckToSave + "&id_key=" + id_key + "&key=" + Utils.GeneratePass(id_key);
                 www = new WWW(toCall + "&crypt=" + Utils.GeneratePass(toCall));
                 yield return www;
                 UnityEngine.Debug.Log("SaveDeck " + www.text);

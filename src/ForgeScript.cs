@@ -160,7 +160,7 @@ public class ForgeScript : MonoBehaviour {
     IEnumerator SaveForgeCoroutine()
     {
         GameObject.Find("Canvas").transform.FindChild("PanelLoading").gameObject.SetActive(true);
-        WWW www = new WWW("http://www.cardgame.example/api/check_device.php?id=" + PlayerPrefs.GetInt("Id"));
+        WWW www = new WWW("https://www.cardgame.example/api/check_device.php?id=" + PlayerPrefs.GetInt("Id"));
 
         yield return www;
 
@@ -169,7 +169,7 @@ public class ForgeScript : MonoBehaviour {
 
         if (www.text == PlayerPrefs.GetString("Id_Dev"))
         {
-            www = new WWW("http://www.cardgame.example/api/crypt_key.php");
+            www = new WWW("https://www.cardgame.example/api/crypt_key.php");
             yield return www;
 
             if (www.text == "-1")
@@ -183,7 +183,7 @@ public class ForgeScript : MonoBehaviour {
                     PlayerPrefsElite.SetInt("MaxL", PlayerPrefsElite.GetInt("MaxL") + 1);
                 }
                 string aux = www.text;
-                string call = "http://www.cardgame.example/api/updateGeneric.php?id=" + PlayerPrefs.GetInt("Id") + "&collection=" + PlayerPrefs.GetString("Collection") +
+                string call = "https://www.cardgame.example/api/updateGeneric.php?id=" + PlayerPrefs.GetInt("Id") + "&collection=" + PlayerPrefs.GetString("Collection") +
                     "&gold=" + PlayerPrefs.GetInt("Gold") + "&deck0=" + PlayerPrefs.GetString("Deck0") +
                     "&id_key=" + aux + "&key=" + Utils.GeneratePass(aux) + "&forge=1&evoMaxLevel=" + PlayerPrefs.GetInt("MaxL", 0);
                 www = new WWW(call+"&crypt="+Utils.GeneratePass(call));
@@ -193,6 +193,7 @@ public class ForgeScript : MonoBehaviour {
                 if (www.text != "OK")
                 {
                     Debug.Log(www.text);
+                    SceneManager.LoadScene("Login");
                 }
                 else
                 {

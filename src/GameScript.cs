@@ -344,10 +344,10 @@ public class GameScript : MonoBehaviour {
 	}
 
 	private IEnumerator FindEnemy(){
-		WWW www = new WWW("http://www.cardgame.example/api/findEnemy.php?id=" + myID + "&elo=" + myElo);
+		WWW www = new WWW("https://www.cardgame.example/api/findEnemy.php?id=" + myID + "&elo=" + myElo);
 		yield return www;
 		
-		if(www.text == "ERROR"){
+		if(www.text == "ERROR" || !String.IsNullOrEmpty(www.error)){
 			SceneManager.LoadScene("Login");
 			Debug.Log("FindEnemy ERROR");
 		}else{
@@ -366,13 +366,13 @@ public class GameScript : MonoBehaviour {
 		int newElo = Utils.GetEloAfterLose(GameModeScript.cpuElo, myElo);
 		eloRemovedPrev = myElo - newElo;
 		Debug.Log("myElo: "+myElo+" if i lose: "+newElo+" eloRemovedPrev: "+eloRemovedPrev);
-		WWW www = new WWW("http://www.cardgame.example/api/crypt_key.php");
+		WWW www = new WWW("https://www.cardgame.example/api/crypt_key.php");
 		yield return www;
 		if(www.text == "-1"){
 			SceneManager.LoadScene("Login");
 		}else{
 			string num_key = www.text;
-			string call = "http://www.cardgame.example/api/updateGeneric.php?id="+PlayerPrefs.GetInt("Id")+"&elo=" + newElo +"&id_enemy="+GameModeScript.cpuID+"&id_key="+num_key+"&key="+Utils.GeneratePass(num_key);
+			string call = "https://www.cardgame.example/api/updateGeneric.php?id="+PlayerPrefs.GetInt("Id")+"&elo=" + newElo +"&id_enemy="+GameModeScript.cpuID+"&id_key="+num_key+"&key="+Utils.GeneratePass(num_key);
 			www = new WWW(call+"&crypt="+Utils.GeneratePass(call));
 			yield return www;
 			Debug.Log("UpdateEloPrev " + www.text);
@@ -1244,13 +1244,13 @@ public class GameScript : MonoBehaviour {
 	}
 
 	private IEnumerator SaveSPCoroutine(){
-		WWW www = new WWW("http://www.cardgame.example/api/crypt_key.php");
+		WWW www = new WWW("https://www.cardgame.example/api/crypt_key.php");
 		yield return www;
 		if(www.text == "-1"){
 			SceneManager.LoadScene("Login");
 		}else{
 			string num_key = www.text;
-			string req = "http://www.cardgame.example/api/updateGeneric.php?id="+PlayerPrefs.GetInt("Id")+"&collection="+
+			string req = "https://www.cardgame.example/api/updateGeneric.php?id="+PlayerPrefs.GetInt("Id")+"&collection="+
 				PlayerPrefs.GetString("Collection")+"&gold="+PlayerPrefs.GetInt("Gold")+"&gem="+PlayerPrefs.GetInt("Gem")+
 					"&id_key="+num_key+"&key="+Utils.GeneratePass(num_key);
 			www = new WWW(req+"&crypt="+Utils.GeneratePass(req));
@@ -1265,14 +1265,14 @@ public class GameScript : MonoBehaviour {
 	}
 	
 	private IEnumerator SaveWorld(){
-		WWW www = new WWW("http://www.cardgame.example/api/crypt_key.php");
+		WWW www = new WWW("https://www.cardgame.example/api/crypt_key.php");
 		yield return www;
 		if(www.text == "-1"){
 			SceneManager.LoadScene("Login");
 		}else{
 			string num_key = www.text;
 			
-			string call = "http://www.cardgame.example/api/updateWorld.php?id="+PlayerPrefs.GetInt("Id")+"&world="+
+			string call = "https://www.cardgame.example/api/updateWorld.php?id="+PlayerPrefs.GetInt("Id")+"&world="+
 				GameModeScript.worldNum+"&stage="+GameModeScript.stageNum+"&id_key="+num_key+"&key="+Utils.GeneratePass(num_key);
 			www = new WWW(call+"&crypt="+Utils.GeneratePass(call));
 			
@@ -1287,7 +1287,7 @@ public class GameScript : MonoBehaviour {
 	}
 
 	private IEnumerator EditElo(){
-		WWW www = new WWW("http://www.cardgame.example/api/crypt_key.php");
+		WWW www = new WWW("https://www.cardgame.example/api/crypt_key.php");
 		yield return www;
 		if(www.text == "-1"){
 			SceneManager.LoadScene("Login");
@@ -1313,12 +1313,12 @@ public class GameScript : MonoBehaviour {
 			string num_key = www.text;
 
 			if(PlayerPrefs.GetInt("FirstMatch") == 0){
-				string call = "http://www.cardgame.example/api/updateElo.php?idw="+myID+"&elow="+myElo+"&idl="+enemyID+"&elol="+enemyElo+"&goldw="+goldGained+"&wheelwins="+wheelV+"&id_key="+num_key+"&key="+Utils.GeneratePass(num_key)+offlineParam;
+				string call = "https://www.cardgame.example/api/updateElo.php?idw="+myID+"&elow="+myElo+"&idl="+enemyID+"&elol="+enemyElo+"&goldw="+goldGained+"&wheelwins="+wheelV+"&id_key="+num_key+"&key="+Utils.GeneratePass(num_key)+offlineParam;
 				www = new WWW(call+"&crypt="+Utils.GeneratePass(call));
 				
 				PlayerPrefs.SetInt("Gold", PlayerPrefs.GetInt("Gold")+goldGained);
 			}else{
-				string call = "http://www.cardgame.example/api/updateElo.php?idw="+myID+"&elow="+myElo+"&idl="+enemyID+"&elol="+enemyElo+"&goldw="+(goldGained+goldGained)+"&firstw=1&wheelwins="+wheelV+"&id_key="+num_key+"&key="+Utils.GeneratePass(num_key)+offlineParam;
+				string call = "https://www.cardgame.example/api/updateElo.php?idw="+myID+"&elow="+myElo+"&idl="+enemyID+"&elol="+enemyElo+"&goldw="+(goldGained+goldGained)+"&firstw=1&wheelwins="+wheelV+"&id_key="+num_key+"&key="+Utils.GeneratePass(num_key)+offlineParam;
 				www = new WWW(call+"&crypt="+Utils.GeneratePass(call));
 				
 				//push notification - win again
@@ -1337,7 +1337,7 @@ public class GameScript : MonoBehaviour {
 
 
 	private IEnumerator EditEloDraw(){
-		WWW www = new WWW("http://www.cardgame.example/api/crypt_key.php");
+		WWW www = new WWW("https://www.cardgame.example/api/crypt_key.php");
 		yield return www;
 		if(www.text == "-1"){
 			SceneManager.LoadScene("Login");
@@ -1359,7 +1359,7 @@ public class GameScript : MonoBehaviour {
 			// Call the server
 			string num_key = www.text;
 
-			string call = "http://www.cardgame.example/api/updateElo.php?idw="+myID+"&elow="+myElo+"&draw=1&id_key="+num_key+"&key="+Utils.GeneratePass(num_key)+offlineParam;
+			string call = "https://www.cardgame.example/api/updateElo.php?idw="+myID+"&elow="+myElo+"&draw=1&id_key="+num_key+"&key="+Utils.GeneratePass(num_key)+offlineParam;
 			www = new WWW(call+"&crypt="+Utils.GeneratePass(call));
 
 			yield return www;
@@ -1412,6 +1412,8 @@ public class GameScript : MonoBehaviour {
 			StartCoroutine("ShowGameOverScreen");
 		}else{
 			if(!searchBot){
+				matchEnded = true;
+				timerTurn.StopTimer();
 				StartCoroutine("ShowGameOverScreenSP");
 			}else{
 				Debug.Log("Lost OFFLINE");
@@ -1424,6 +1426,7 @@ public class GameScript : MonoBehaviour {
 		matchEnded = true;
 		timerTurn.StopTimer();
 		iWin = 2;
+		myOldElo = myElo;
 
 		if(isMultiplayer){
 			StartCoroutine("ShowGameOverScreen");
@@ -1777,13 +1780,13 @@ public class GameScript : MonoBehaviour {
 		
 		GameObject.Find("GameOverPanel").transform.FindChild("CenterPanel").FindChild("ButtonBackToLobby").GetComponent<Button>().interactable = false;
 		
-		WWW www = new WWW("http://www.cardgame.example/api/crypt_key.php");
+		WWW www = new WWW("https://www.cardgame.example/api/crypt_key.php");
 		yield return www;
 		if(www.text == "-1"){
 			SceneManager.LoadScene("Login");
 		}else{
 			string num_key = www.text;
-			string req = "http://www.cardgame.example/api/updateGeneric.php?id="+PlayerPrefs.GetInt("Id")+"&gold="+PlayerPrefs.GetInt("Gold")+"&id_key="+num_key+"&key="+Utils.GeneratePass(num_key);
+			string req = "https://www.cardgame.example/api/updateGeneric.php?id="+PlayerPrefs.GetInt("Id")+"&gold="+PlayerPrefs.GetInt("Gold")+"&id_key="+num_key+"&key="+Utils.GeneratePass(num_key);
 			www = new WWW(req+"&crypt="+Utils.GeneratePass(req));
 			yield return www;
 			Debug.Log("RewardVideoPrize "+www.text);

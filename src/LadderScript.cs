@@ -9,7 +9,7 @@ public class LadderScript : MonoBehaviour {
 	public GameObject particleLoading;
 
 
-	private const string URL = "http://www.game-ladder.example/api/ladder.php";
+	private const string URL = "https://www.game-ladder.example/api/ladder.php";
 
 
 	/// <summary>
@@ -63,8 +63,9 @@ public class LadderScript : MonoBehaviour {
 		containerMe.SetActive(false);
 		WWW w = new WWW(URL);
 		yield return w;
-		if (w.text == "-1") {
+		if (w.text == "-1" || !String.IsNullOrEmpty(w.error)) {
 			Debug.Log ("Loading scene login cause UPDATE_ELO_ERROR");
+			particleLoading.SetActive (false);
 		}else {
 			Debug.Log ("LadderData OK");
 			container.SetActive(true);
@@ -73,15 +74,17 @@ public class LadderScript : MonoBehaviour {
 			myItem = "{\"items\": " + myItem + "}";
 			LadderObject item = LadderObject.CreateFromJSON (myItem);
 			LadderItem myRow=FindMyRow(item);
-			// FindMyRow returns null when the player's Id is absent, so myRow.rank2 then throws
-			// here.
-			PlayerPrefsElite.SetInt("LadderPos", int.Parse(myRow.rank2));
+			// FindMyRow returns null when the player's Id is absent: no row is marked as the player's.
+			if(myRow != null){
+				PlayerPrefsElite.SetInt("LadderPos", int.Parse(myRow.rank2));
+			}
 			// Fills existing child rows in order; rows beyond the item count are hidden, and items
 			// beyond the row count are not shown.
 			for(int i=0; i<container.transform.childCount; i++){
 				if(i < item.items.Length){
+					container.transform.GetChild(i).gameObject.SetActive(true);
 					container.transform.GetChild(i).GetComponent<LadderItemScript>().setInfo(item.items[i].rank2,item.items[i].Elo,item.items[i].Name,false);
-					if(item.items[i].ID == myRow.ID){
+					if(myRow != null && item.items[i].ID == myRow.ID){
 						container.transform.GetChild(i).GetComponent<LadderItemScript>().setMe();
 					}
 				}
@@ -90,7 +93,11 @@ public class LadderScript : MonoBehaviour {
 				}
 
 			}
-			containerMe.GetComponent<LadderItemScript>().setInfo(myRow.rank2,myRow.Elo,myRow.Name,true);
+			if(myRow != null){
+				containerMe.GetComponent<LadderItemScript>().setInfo(myRow.rank2,myRow.Elo,myRow.Name,true);
+			}else{
+				containerMe.SetActive(false);
+			}
 			particleLoading.SetActive (false);
 		}
 	}

@@ -215,7 +215,7 @@ public class LobbyScript : MonoBehaviour {
 	
 	IEnumerator CheckError()
 	{
-		WWW www = new WWW("http://www.game-server.example/triadb_php/warning.txt");
+		WWW www = new WWW("https://www.game-server.example/triadb_php/warning.txt");
 
 		yield return www;
 
@@ -260,7 +260,7 @@ public class LobbyScript : MonoBehaviour {
 
     IEnumerator Check_ID_Device(){
 
-        WWW www = new WWW("http://www.game-server.example/triadb_php/check_device.php?id=" + PlayerPrefs.GetInt("Id"));
+        WWW www = new WWW("https://www.game-server.example/triadb_php/check_device.php?id=" + PlayerPrefs.GetInt("Id"));
 
         yield return www;
         Debug.Log("check_device " + www.text);
@@ -307,14 +307,14 @@ public class LobbyScript : MonoBehaviour {
         Debug.Log("UpdateElo - " + PlayerPrefs.GetInt("Id"));
         
 
-        WWW www = new WWW("http://www.game-server.example/triadb_php/login.php?id=" + PlayerPrefs.GetInt("Id"));
-        Debug.Log("http://www.game-server.example/triadb_php/login.php?id=" + PlayerPrefs.GetInt("Id"));
+        WWW www = new WWW("https://www.game-server.example/triadb_php/login.php?id=" + PlayerPrefs.GetInt("Id"));
+        Debug.Log("https://www.game-server.example/triadb_php/login.php?id=" + PlayerPrefs.GetInt("Id"));
 
         yield return www;
 
         Debug.Log("UpdateElo " + www.text);
 
-        if (www.text == "Unable to Connect")
+        if (www.text == "Unable to Connect" || !String.IsNullOrEmpty(www.error))
         {
             
             Debug.Log("Loading scene login cause UPDATE_ELO_ERROR");
@@ -608,7 +608,7 @@ public class LobbyScript : MonoBehaviour {
         GameObject.Find("Canvas").transform.FindChild("PanelLoading").gameObject.SetActive(true);
 
         WWW www;
-        www = new WWW("http://www.game-server.example/triadb_php/crypt_key.php");
+        www = new WWW("https://www.game-server.example/triadb_php/crypt_key.php");
         yield return www;
         if (www.text == "-1")
         {
@@ -618,7 +618,7 @@ public class LobbyScript : MonoBehaviour {
         {
 
             string num = www.text;
-            string call = "http://www.game-server.example/triadb_php/updateGeneric.php?id=" + PlayerPrefs.GetInt("Id") + "&gold=" + PlayerPrefs.GetInt("Gold") + "&gem=" + PlayerPrefs.GetInt("Gem") + "&daily=" + nDaily + "&id_key=" + num + "&key=" + Utils.GeneratePass(num);
+            string call = "https://www.game-server.example/triadb_php/updateGeneric.php?id=" + PlayerPrefs.GetInt("Id") + "&gold=" + PlayerPrefs.GetInt("Gold") + "&gem=" + PlayerPrefs.GetInt("Gem") + "&daily=" + nDaily + "&id_key=" + num + "&key=" + Utils.GeneratePass(num);
             www = new WWW(call + "&crypt=" + Utils.GeneratePass(call));
 
             yield return www;
@@ -712,7 +712,7 @@ public class LobbyScript : MonoBehaviour {
 
     IEnumerator RegisterMailCoroutine()
     {
-        WWW www = new WWW("http://www.game-server.example/triadb_php/register_mail.php?id=" + PlayerPrefs.GetInt("Id") + "&mail=" + WWW.EscapeURL(mailInput.text.ToLower()));
+        WWW www = new WWW("https://www.game-server.example/triadb_php/register_mail.php?id=" + PlayerPrefs.GetInt("Id") + "&mail=" + WWW.EscapeURL(mailInput.text.ToLower()));
 
         yield return www;
         Debug.Log("RegisterServerCoroutine " + www.text);
@@ -721,7 +721,7 @@ public class LobbyScript : MonoBehaviour {
         mailButton.interactable = true;
         mailInput.interactable = true;
 
-        if (www.text == "-1")
+        if (www.text == "-1" || !String.IsNullOrEmpty(www.error))
         {
             Utils.ShowCustomAlert(ScriptLocalization.Get("ERROR"), ScriptLocalization.Get("SERVER ERROR!"));
         }
@@ -739,7 +739,7 @@ public class LobbyScript : MonoBehaviour {
 		
         WWW www;
         
-        www = new WWW("http://www.game-server.example/triadb_php/version_int.txt");
+        www = new WWW("https://www.game-server.example/triadb_php/version_int.txt");
         yield return www;
 		
         int result;
@@ -817,7 +817,7 @@ public class LobbyScript : MonoBehaviour {
         GameObject.Find("Canvas").transform.FindChild("PanelLoading").gameObject.SetActive(true);
 
         WWW www;
-		www = new WWW("http://www.game-server.example/triadb_php/crypt_key.php");
+		www = new WWW("https://www.game-server.example/triadb_php/crypt_key.php");
 		yield return www;
 		if (www.text == "-1")
 		{
@@ -827,7 +827,7 @@ public class LobbyScript : MonoBehaviour {
 		{
 
 			string num = www.text;
-            string call = "http://www.game-server.example/triadb_php/updateGeneric.php?id=" + PlayerPrefs.GetInt("Id") + "&gold=" + PlayerPrefs.GetInt("Gold") + "&fbshare=1&id_key=" + num + "&key=" + Utils.GeneratePass(num);
+            string call = "https://www.game-server.example/triadb_php/updateGeneric.php?id=" + PlayerPrefs.GetInt("Id") + "&gold=" + PlayerPrefs.GetInt("Gold") + "&fbshare=1&id_key=" + num + "&key=" + Utils.GeneratePass(num);
             www = new WWW(call + "&crypt=" + Utils.GeneratePass(call));
 
             yield return www;
@@ -870,7 +870,7 @@ public class LobbyScript : MonoBehaviour {
         GameObject.Find("Canvas").transform.FindChild("PanelLoading").gameObject.SetActive(true);
 
         WWW www;
-		www = new WWW("http://www.game-server.example/triadb_php/crypt_key.php");
+		www = new WWW("https://www.game-server.example/triadb_php/crypt_key.php");
 		yield return www;
 		if (www.text == "-1")
 		{
@@ -880,7 +880,7 @@ public class LobbyScript : MonoBehaviour {
 		{
 
 			string num = www.text;
-            string req = "http://www.game-server.example/triadb_php/updateGeneric.php?id=" + PlayerPrefs.GetInt("Id") + "&collection=" + PlayerPrefs.GetString("Collection") + "&gold=" + PlayerPrefs.GetInt("Gold") + "&gem=" + PlayerPrefs.GetInt("Gem") + "&starterOffer=" + PlayerPrefs.GetInt("StarterPackB") + "&id_key=" + num + "&key=" + Utils.GeneratePass(num);
+            string req = "https://www.game-server.example/triadb_php/updateGeneric.php?id=" + PlayerPrefs.GetInt("Id") + "&collection=" + PlayerPrefs.GetString("Collection") + "&gold=" + PlayerPrefs.GetInt("Gold") + "&gem=" + PlayerPrefs.GetInt("Gem") + "&starterOffer=" + PlayerPrefs.GetInt("StarterPackB") + "&id_key=" + num + "&key=" + Utils.GeneratePass(num);
             www = new WWW(req + "&crypt=" + Utils.GeneratePass(req));
 
             yield return www;

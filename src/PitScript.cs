@@ -89,16 +89,16 @@ public class PitScript : MonoBehaviour {
 
 	IEnumerator SavePitCoroutine(){
 		GameObject.Find ("Canvas").transform.FindChild ("PanelLoading").gameObject.SetActive (true);
-		WWW www = new WWW("http://www.game-server.example/game_php/check_device.php?id=" + PlayerPrefs.GetInt("Id"));
+		WWW www = new WWW("https://www.game-server.example/game_php/check_device.php?id=" + PlayerPrefs.GetInt("Id"));
 		yield return www;
 		if (www.text == PlayerPrefs.GetString ("Id_Dev")) {
-			www = new WWW ("http://www.game-server.example/game_php/crypt_key.php");
+			www = new WWW ("https://www.game-server.example/game_php/crypt_key.php");
 			yield return www;
 			if (www.text == "-1") {
 				UnityEngine.SceneManagement.SceneManager.LoadScene ("Login");
 			} else {
 				string idKey = www.text;
-				string call = "http://www.game-server.example/game_php/updateGeneric.php?id=" + PlayerPrefs.GetInt ("Id") + "&collection=" + PlayerPrefs.GetString ("Collection") + "&gold=" + PlayerPrefs.GetInt ("Gold") + "&id_key=" + idKey + "&key=" + Utils.GeneratePass (idKey) + "&dest=1";
+				string call = "https://www.game-server.example/game_php/updateGeneric.php?id=" + PlayerPrefs.GetInt ("Id") + "&collection=" + PlayerPrefs.GetString ("Collection") + "&gold=" + PlayerPrefs.GetInt ("Gold") + "&id_key=" + idKey + "&key=" + Utils.GeneratePass (idKey) + "&dest=1";
 				www = new WWW (call + "&crypt=" + Utils.GeneratePass (call));
 				yield return www;
 				Debug.Log ("SavePit " + www.text);

@@ -45,10 +45,10 @@ public class PlayerStatScript : MonoBehaviour
 
 	IEnumerator getLastMatchesData(){
 		particleLoading.SetActive (true);
-		WWW www = new WWW("http://www.game-server.example/game_php/lastMatches.php?id=" + PlayerPrefs.GetInt("Id"));
+		WWW www = new WWW("https://www.game-server.example/game_php/lastMatches.php?id=" + PlayerPrefs.GetInt("Id"));
 		yield return www;
 		Debug.Log ("getLastMatchesData RESP "+www.text);
-		if (www.text == "-1") {
+		if (www.text == "-1" || www.text == String.Empty) {
 			Debug.Log ("getLastMatchesData ERROR");
 		} else {
 			Debug.Log ("getLastMatchesData OK");
@@ -66,10 +66,10 @@ public class PlayerStatScript : MonoBehaviour
 			}
 
 		}
-		www = new WWW("http://www.game-server.example/game_php/ladder.php");
+		www = new WWW("https://www.game-server.example/game_php/ladder.php");
 		yield return www;
 		Debug.Log ("getLadderData RESP "+www.text);
-		if (www.text == "-1") {
+		if (www.text == "-1" || !String.IsNullOrEmpty(www.error)) {
 			Debug.Log ("Loading scene login cause UPDATE_ELO_ERROR");
 		}else {
 			Debug.Log ("LadderData OK");

@@ -27,7 +27,7 @@ public class RunningTextScript : MonoBehaviour
 		toValue = endValue;
 		secondsTotal = float.Parse (secondsDuration + "");
 		if (toValue - fromValue < 100) {
-			itinerations = Mathf.Abs(toValue - fromValue);
+			itinerations = Mathf.Max(1, Mathf.Abs(toValue - fromValue));
 		}
 		waitingTick = float.Parse (secondsDuration + "") / itinerations;
 		valuesTick = (int)(((float)toValue - (float)fromValue) / itinerations);

@@ -427,12 +427,12 @@ public class ShopScript : MonoBehaviour {
     IEnumerator SaveShopCoroutine()
     {
         GameObject.Find("Canvas").transform.FindChild("PanelLoading").gameObject.SetActive(true);
-        WWW www0 = new WWW("http://www.cardshop.example/game_php/crypt_key.php");
+        WWW www0 = new WWW("https://www.cardshop.example/game_php/crypt_key.php");
         yield return www0;
         if (www0.text != "-1")
         {
             string id_key = www0.text;
-            string req = "http://www.cardshop.example/game_php/updateGeneric.php?" +
+            string req = "https://www.cardshop.example/game_php/updateGeneric.php?" +
                 "id=" + PlayerPrefs.GetInt("Id") +
                 "&collection=" + PlayerPrefs.GetString("Collection") +
                 "&gold=" + PlayerPrefs.GetInt("Gold") +
@@ -582,12 +582,12 @@ public class ShopScript : MonoBehaviour {
     }
     IEnumerator RegisterInapp()
     {
-        WWW www0 = new WWW("http://www.cardshop.example/game_php/crypt_key.php");
+        WWW www0 = new WWW("https://www.cardshop.example/game_php/crypt_key.php");
         yield return www0;
         if (www0.text != "-1")
         {
             string id_key = www0.text;
-            string call = "http://www.cardshop.example/game_php/inapp.php?id_u=" + PlayerPrefsElite.GetInt("Id") + "&id_i=" + inappID + "&plat=" + Application.platform + "&id_key=" + id_key + "&key=" + Utils.GeneratePass(id_key);
+            string call = "https://www.cardshop.example/game_php/inapp.php?id_u=" + PlayerPrefsElite.GetInt("Id") + "&id_i=" + inappID + "&plat=" + Application.platform + "&id_key=" + id_key + "&key=" + Utils.GeneratePass(id_key);
             WWW www1 = new WWW(call + "&crypt=" + Utils.GeneratePass(call));
             yield return www1;
             Debug.Log("RegisterInapp " + www1.text);

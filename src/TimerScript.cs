@@ -111,6 +111,7 @@ public class TimerScript : MonoBehaviour
         {
             timerText.text = "0";
             timerActive = false;
+            isAlreadyStarted = false;
 
             GameObject.Find("Game").GetComponent<GameScript>().TimerEnded(timerID);            
         }

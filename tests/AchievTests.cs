@@ -78,4 +78,22 @@ public class AchievTests : SceneTest
 		Assert.False(Obj("Canvas/PanelStats/Matches/Match2").activeSelf);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void TheLadderStopsLoadingWithoutThePlayerOrWithoutTheServer()
+	{
+		Open("Lobby");
+		PlayerPrefs.SetInt("Id", 99);   // a player that the ladder doesn't list
+		Do("Canvas/PanelLadder.OnApplicationFocus=true");
+		Assert.False(Obj("Canvas/PanelLadder/ParticleLoading").activeSelf);
+		Assert.Equal("Row0/Pos: 1\nRow0/Name: Cyrus\nRow0/Elo: 1300\nRow0/RankImage/Rank: 3\n", Show("Canvas/PanelLadder/Container/Row0"));
+		Assert.Empty(Engine.Exceptions);
+
+		Server.Dispose();
+		Do("Canvas/PanelLadder.OnApplicationFocus=true");
+		Assert.False(Obj("Canvas/PanelLadder/ParticleLoading").activeSelf);
+		Do("Canvas/PanelStats.OnEnable");
+		Assert.False(Obj("Canvas/PanelStats/ParticleLoading").activeSelf);
+		Assert.Empty(Engine.Exceptions);
+	}
 }

@@ -65,4 +65,14 @@ public class CampaignTests : SceneTest
 		Assert.True(Host.Find("Canvas/Carousel/Content/World2").GetComponent<Button>().enabled);
 		Assert.False(Host.Find("Canvas/Carousel/Content/World2/Locked").activeSelf);
 	}
+
+	[Fact]
+	public void WithoutTheServerTheCampaignStopsLoading()
+	{
+		Open("Lobby");
+		Server.Dispose();
+		Do("CanvasMenu/SceneManagers.ChangeScene=CampaignScene");
+		Assert.False(Host.Find("Canvas/PanelLoading").activeSelf);
+		Assert.Empty(Engine.Exceptions);
+	}
 }

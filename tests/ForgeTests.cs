@@ -1,3 +1,5 @@
+using Example;
+using UnityEngine;
 using Xunit;
 
 public class ForgeTests : MenuTest
@@ -67,5 +69,18 @@ public class ForgeTests : MenuTest
 		Assert.Equal(1, Player.Dest);
 		Assert.Equal("1520", Tmp("Canvas/TopBar/TextGold"));
 		Assert.Contains("Bad Kid", Show("Canvas"));
+	}
+
+	[Fact]
+	public void AnEvolveThatTheServerDoesntSaveGoesToLogin()
+	{
+		OpenScreen("ForgeScene");
+		Do("FirstScreen/ButtonUpgrade.Press");
+		Do("drag=UpgradeScreen/Scroller/0>UpgradeScreen/Slot");
+		Host.Call(Go("UpgradeScreen/ButtonForge"), "Press", null);   // the device is checked
+		Engine.Step();                                                // the key is fetched
+		Server.Dispose();                                             // and the save finds no server
+		Host.Run(10f);
+		Assert.Equal("Login", Engine.MissingScene);
 	}
 }

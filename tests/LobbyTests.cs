@@ -141,6 +141,23 @@ public class LobbyTests : SceneTest
 		Assert.Equal("player@example.com", Player.Mail);
 		Assert.Equal("player@example.com", PlayerPrefs.GetString("Mail"));
 		Assert.Contains("Content: YOUR MAIL IS NOW REGISTERED!", Show("Canvas"));
+
+		// Without the server nothing is saved, and the player is told so.
+		Do("GenericAlert(Clone)/ButtonOk.Press");
+		Server.Dispose();
+		Do("Canvas/PanelMail/Panel/InputField.set_text=other@example.com");
+		Do("LobbyScript.RegisterMail");
+		Assert.Contains("Content: SERVER ERROR!", Show("Canvas"));
+	}
+
+	[Fact]
+	public void ALobbyThatLosesTheServerGoesToLogin()
+	{
+		Open("Lobby");
+		Server.Dispose();
+		Do("LobbyScript.OnApplicationFocus=true");
+		Assert.Equal("Login", Engine.MissingScene);
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]

@@ -78,6 +78,19 @@ public class RankedTests : SceneTest
 		Assert.Contains("Your Deck is not valid, please check it", Show("Canvas"));
 	}
 
+	[Fact]
+	public void ASearchThatLosesTheServerGoesToLogin()
+	{
+		Open("Lobby");
+		Host.Call(Host.Find("Canvas/ButtonPlay"), "Press", null);
+		Host.Run(1f);
+		Assert.Equal("Game", Engine.ActiveScene);
+		Server.Dispose();
+		Do("wait=10");   // nobody came: the opponent is asked of the server
+		Assert.Equal("Login", Engine.MissingScene);
+		Assert.Empty(Engine.Exceptions);
+	}
+
 	public override void Dispose()
 	{
 		Advertisement.TestReady = false;

@@ -25,10 +25,12 @@ public class RulesTests : SceneTest
 		Engine.LoadSceneNow("Game");    // the board as loaded, before its first frame
 
 		var golem = Play(6, false, 2);   // Stone Golem 2/3/5/3, armor 1
+		Assert.False(golem.GetComponent<DragHandler>().enabled);
 		Play(34, true, 3);               // Wandering Monk, left 4 against right 3 + armor 1
 		Assert.False(golem.isPlayer);
 		Play(15, true, 1);               // Bandit Archer, right 4 with pierce against left 3
 		Assert.True(golem.isPlayer);
+		Assert.Equal(Host.Find("GamingBoard/2").transform.position.y, golem.transform.position.y);   // the captured card stays on its slot
 
 		var toad = Play(24, false, 8);   // Marsh Toad 3/5/4/3
 		Play(0, true, 9);                // Goblin Scout, left 5 against right 5: a tie takes nothing
