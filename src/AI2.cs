@@ -31,12 +31,6 @@ public class AI2 : MonoBehaviour
         elements = elementsFB;
         #endregion
 
-        int[] cardMoves = new int[4];
-
-        int[] cardToPlace = new int[2];
-        cardToPlace[0] = 10;
-        cardToPlace[1] = 10;
-
         playerCardsCount = 0;
         botCardsCount = 0;
 
@@ -44,8 +38,8 @@ public class AI2 : MonoBehaviour
         //GET BOT CARDS
         List<CardScript> botCards = new List<CardScript>();
         for (int i = 0; i < Hand.transform.childCount; i++) {
-            Hand.transform.GetChild(i).GetComponent<CardScript>().isPlayer = (false);
-            Hand.transform.GetChild(i).GetComponent<CardScript>().isPlayerSim = (false);
+            Hand.transform.GetChild(i).GetComponent<CardScript>().isPlayer = false;
+            Hand.transform.GetChild(i).GetComponent<CardScript>().isPlayerSim = false;
             botCards.Add(Hand.transform.GetChild(i).GetComponent<CardScript>());
         }
 
@@ -64,14 +58,14 @@ public class AI2 : MonoBehaviour
         Debug.Log("----------------- BOT MOVE #" + moves + " -----------------");
         movesLeft = GetTurnLeft();
         isLastMoveBot = true;
-        if ((movesLeft) % 2 == 0) { //EVEN MOVES LEFT -----> TRY TO TAKE LAST MOVE!!!
+        if (movesLeft % 2 == 0) { //EVEN MOVES LEFT -----> TRY TO TAKE LAST MOVE!!!
             isLastMoveBot = false;
             Debug.Log("EVEN MOVES LEFT ---> TRY TO TAKE LAST MOVE");
         }
 
 
         //one move simulation
-        cardToPlace = GetTheBestMove(botCards, boardFreeSlots);
+        int[] cardToPlace = GetTheBestMove(botCards, boardFreeSlots);
         //--------------
 
         Debug.Log("-------------------------------------------------");
@@ -105,8 +99,8 @@ public class AI2 : MonoBehaviour
 
     static float GetCardScoreOnSlot(CardScript cardInput, int position) {
         Card card = cardInput.card;
-        float score = (0);
-        cardTaken = (0);
+        float score = 0;
+        cardTaken = 0;
         int nFreeAd = FindFreeAdiacentPos(position).Count;
 
 
@@ -167,7 +161,7 @@ public class AI2 : MonoBehaviour
         float bLast = 0;
         string bLastMex = string.Empty;
         if (cardTaken == 0 && !isLastMoveBot) {
-            if (card.life < (movesLeft)) {
+            if (card.life < movesLeft) {
                 bLast = 1;
                 bLastMex = " LASTT: " + bLast;
                 if (playerCardsCount >= botCardsCount && movesLeft < 3) {
@@ -182,11 +176,11 @@ public class AI2 : MonoBehaviour
         for (int i = 0; i < nFreeAd; i++)
             score += card.stats[FindFreeAdiacentPos(position)[i]] + bElement;
         if (nFreeAd > 0)
-            score /= (FindFreeAdiacentPos(position)).Count;
+            score /= FindFreeAdiacentPos(position).Count;
 
 
-        score += (bCards);
-        score += (bLast);
+        score += bCards;
+        score += bLast;
 
         score += card.GetSkillValue("ARMOR") * 4;
         score += card.GetSkillValue("GROWTH") * 4;
@@ -224,7 +218,7 @@ public class AI2 : MonoBehaviour
 
         Debug.Log("Turn Left: " + (boardFreeSlots.Count + cardsToDis.Count));
 
-        return (boardFreeSlots.Count + cardsToDis.Count);
+        return boardFreeSlots.Count + cardsToDis.Count;
     }
 
 

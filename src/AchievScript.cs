@@ -33,7 +33,7 @@ public class AchievScript : MonoBehaviour
 
         Debug.Log("CheckAchiev: " + www.text);
 
-        if (www.text == ("-1") || www.text == string.Empty) {
+        if (www.text == "-1" || www.text == string.Empty) {
             SceneManager.LoadScene("Login");
         }
         else {

@@ -15,7 +15,6 @@ public class DailyScript : MonoBehaviour {
         // and Price(n) is today's, so a count of 0 ticks nothing.
         prize = LobbyScript.nDaily;
         Debug.Log("Prize: "+prize);
-        Transform trans = transform.GetChild(0);
         for (int i=0; i < prize;i++) {
             transform.FindChild("PanelPrizes").FindChild("Price" + i).FindChild("Check").gameObject.SetActive(true);
         }

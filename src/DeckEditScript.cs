@@ -212,8 +212,6 @@ public class DeckEditScript : MonoBehaviour
         UnityEngine.Debug.Log("----- Deck Loading -----");
         string deckCSV = PlayerPrefs.GetString("Deck0");
         deckSplit = deckCSV.Split(new char[] { ',' });
-        int left = DeckHolder.transform.childCount;
-        left = deckCards - left;
         for (int i = 0; i < deckSplit.Length; i++)
         {
             GameObject cardObj = DeckHolder.transform.GetChild(i).gameObject;
@@ -234,8 +232,7 @@ public class DeckEditScript : MonoBehaviour
             GameObject cardObj = CollectionHolder.transform.GetChild(i).gameObject;
             cardObj.SetActive(false);
         }
-        int first = 0;
-        first = 9 * page;
+        int first = 9 * page;
         int last = first + 9;
         if (last > foundCollectionSplit.Length)
         {
@@ -388,7 +385,7 @@ public class DeckEditScript : MonoBehaviour
 
     GameObject CreateCardObjectFromId(int id)
     {
-        GameObject cardGo = (GameObject)(Instantiate(Resources.Load("CardPrefab"), new Vector3(0, 0, 0), Quaternion.identity));
+        GameObject cardGo = (GameObject)Instantiate(Resources.Load("CardPrefab"), new Vector3(0, 0, 0), Quaternion.identity);
         Card c = XmlReaderScript.getCardFromID("" + id);
         cardGo.GetComponent<CardScript>().setCard(c);
         return cardGo;

@@ -18,8 +18,7 @@ public class DeckScript : MonoBehaviour {
     public void loadDeckFromString(string deckName)
     {
         deck = new Deck(deckName);
-        string temp = deckName;
-        string[] cardName = temp.Split(new char[] { ',' });
+        string[] cardName = deckName.Split(new char[] { ',' });
         for (int j = 0; j < cardName.Length; j++)
         {
             deck.addCard(XmlReaderScript.getCardFromID(cardName[j]));

@@ -58,7 +58,7 @@ public class ForgeScript : MonoBehaviour {
 
     private GameObject CreateCardObjectFromId(int id)
     {
-        GameObject AdaptedPrefab = (GameObject)Instantiate(Resources.Load("CardPrefab") as GameObject, new Vector3(0, 0, 0), Quaternion.identity);
+        GameObject AdaptedPrefab = Instantiate(Resources.Load("CardPrefab") as GameObject, new Vector3(0, 0, 0), Quaternion.identity);
         Card cardToPlace = XmlReaderScript.getCardFromID(id + "");
         AdaptedPrefab.GetComponent<CardScript>().setCard(cardToPlace);
         return AdaptedPrefab;

@@ -202,7 +202,7 @@ public class GameScript : MonoBehaviour {
 	}
 
 	public void StartSearch(){
-		if((PhotonNetwork.connected && PhotonNetwork.insideLobby)){
+		if(PhotonNetwork.connected && PhotonNetwork.insideLobby){
 			searchTentative = 1;
 			StartCoroutine(SearchRoomWithDiff(50));
 			Debug.Log("Searching room with ELO +- 50");
@@ -242,7 +242,7 @@ public class GameScript : MonoBehaviour {
 	public void SetRoomZones(){
 		int[] n = {1,2,3,4,5,6,7,8,9};
 		
-		var newlist = n.OrderBy(_ => Guid.NewGuid()).ToArray().ToArray();
+		var newlist = n.OrderBy(_ => Guid.NewGuid()).ToArray();
 		Debug.Log("pick random: "+newlist[0] + " " + newlist[1] + " " + newlist[2] + " " + newlist[3]);
 		waterZone = newlist[0];
 		fireZone = newlist[1];
@@ -339,7 +339,7 @@ public class GameScript : MonoBehaviour {
 
 	private void StartOfflineMode(){
 		Debug.Log("OFFLINE MODE!");
-		(GameObject.Find("Canvas").transform.FindChild("WaitingPanel").FindChild("Panel").FindChild("ButtonCancelQueue").GetComponent<Button>()).interactable = false;
+		GameObject.Find("Canvas").transform.FindChild("WaitingPanel").FindChild("Panel").FindChild("ButtonCancelQueue").GetComponent<Button>().interactable = false;
 		StartCoroutine("FindEnemy");
 	}
 
@@ -749,7 +749,7 @@ public class GameScript : MonoBehaviour {
 			// Put the card on the board
 			cardToPlayGO.transform.SetParent(GameObject.Find("GamingBoard").transform.FindChild(cardPosition+String.Empty).transform);
 			//Highlight the slot
-			(GameObject.Find("GamingBoard").transform.FindChild(string.Empty+cardPosition).GetComponent<Image>()).color = new Color32(0, 157, 255, 255);
+			GameObject.Find("GamingBoard").transform.FindChild(string.Empty+cardPosition).GetComponent<Image>().color = new Color32(0, 157, 255, 255);
 			
 			//Prevents player from dragging/dropping after turn ends
 			cardToPlayGO.GetComponent<CardScript>().isClickable = false;
@@ -973,7 +973,7 @@ public class GameScript : MonoBehaviour {
 		if(played.rarity == 2){
 			effectFired = true;
 			GameObject.Find("GamingBoard").GetComponent<DOTweenAnimation>().DORestartById("shake");
-			(GameObject.Find("GamingBoard").transform.GetChild(position-1)).GetComponentInChildren<CardScript>().EpicParticle();
+			GameObject.Find("GamingBoard").transform.GetChild(position-1).GetComponentInChildren<CardScript>().EpicParticle();
 		}
 		if (effectFired){
 			yield return new WaitForSeconds(2f);
@@ -984,7 +984,7 @@ public class GameScript : MonoBehaviour {
 		if(played.GetSkillValue("FIRE") > 0){
 			if (position == fireZone || position == fireZone1){
 				effectFired = true;
-				(GameObject.Find("GamingBoard").transform.GetChild(position-1)).GetComponentInChildren<CardScript>().FireParticle();
+				GameObject.Find("GamingBoard").transform.GetChild(position-1).GetComponentInChildren<CardScript>().FireParticle();
 			}
 		}
 		
@@ -992,7 +992,7 @@ public class GameScript : MonoBehaviour {
 		if(played.GetSkillValue("WATER") > 0){
 			if (position == waterZone || position == waterZone1){
 				effectFired = true;
-				(GameObject.Find("GamingBoard").transform.GetChild(position-1)).GetComponentInChildren<CardScript>().WaterParticle();
+				GameObject.Find("GamingBoard").transform.GetChild(position-1).GetComponentInChildren<CardScript>().WaterParticle();
 			}
 		}
 		
@@ -1003,17 +1003,17 @@ public class GameScript : MonoBehaviour {
 		//ARMOR
 		if(played.GetSkillValue("ARMOR") > 0){
 			effectFired = true;
-			(GameObject.Find("GamingBoard").transform.GetChild(position-1)).GetComponentInChildren<CardScript>().ArmorParticle();
+			GameObject.Find("GamingBoard").transform.GetChild(position-1).GetComponentInChildren<CardScript>().ArmorParticle();
 		}
 		
 		//PIERCE
 		if(played.GetSkillValue("PIERCE") > 0){
 			effectFired = true;
-			(GameObject.Find("GamingBoard").transform.GetChild(position-1)).GetComponentInChildren<CardScript>().PierceParticle();
+			GameObject.Find("GamingBoard").transform.GetChild(position-1).GetComponentInChildren<CardScript>().PierceParticle();
 		}
 		
 		if(!effectFired){
-			(GameObject.Find("GamingBoard").transform.GetChild(position-1)).GetComponentInChildren<CardScript>().PlayParticle();
+			GameObject.Find("GamingBoard").transform.GetChild(position-1).GetComponentInChildren<CardScript>().PlayParticle();
 		}
 	}
 

@@ -13,7 +13,7 @@ public class LadderItemScript : MonoBehaviour {
 	public Image rankImage;
 	
 	public void setInfo(string posx,string elox,string namex,bool isMe){
-		pos.text=posx+"";
+		pos.text=posx;
 		elo.text= elox;
 		nameL.text=namex;
 		// elox must parse as an int or int.Parse throws; the same parse feeds the badge below.

@@ -381,7 +381,7 @@ public class LobbyScript : MonoBehaviour {
                 particleElo.startColor = new Color32(92, 206, 214, 100);
             }
 
-            string rankRange = Utils.GetEloRangeFromElo(int.Parse(response[2])) + string.Empty;
+            string rankRange = Utils.GetEloRangeFromElo(int.Parse(response[2]));
             rankRange = rankRange.Trim();
             if (rankRange.Contains("-"))
             {
@@ -607,8 +607,7 @@ public class LobbyScript : MonoBehaviour {
 
         GameObject.Find("Canvas").transform.FindChild("PanelLoading").gameObject.SetActive(true);
 
-        WWW www;
-        www = new WWW("https://www.game-server.example/triadb_php/crypt_key.php");
+        WWW www = new WWW("https://www.game-server.example/triadb_php/crypt_key.php");
         yield return www;
         if (www.text == "-1")
         {
@@ -737,24 +736,19 @@ public class LobbyScript : MonoBehaviour {
         
         GameObject.Find("Canvas").transform.FindChild("PanelLoading").gameObject.SetActive(true);
 		
-        WWW www;
-        
-        www = new WWW("https://www.game-server.example/triadb_php/version_int.txt");
+        WWW www = new WWW("https://www.game-server.example/triadb_php/version_int.txt");
         yield return www;
 		
-        int result;
-        bool tryp = int.TryParse(www.text, out result);
-        if (!tryp)
+        int versionServer;
+        if (!int.TryParse(www.text, out versionServer))
         {
             Debug.Log("Error checking server version");
             SceneManager.LoadScene("Login");
         }
         else{
             
-            int versionServer =  result;
-            int versionLom = Utils.SERVER_VERSION;
-            Debug.Log("Server version:" + versionServer + " Client version: " + versionLom);
-            if (versionLom >= versionServer)
+            Debug.Log("Server version:" + versionServer + " Client version: " + Utils.SERVER_VERSION);
+            if (Utils.SERVER_VERSION >= versionServer)
             {
                 Debug.Log("Same Version");
                 StartCoroutine("Check_ID_Device");
@@ -816,8 +810,7 @@ public class LobbyScript : MonoBehaviour {
 		Debug.Log("--------------- SaveShare START ---------------");
         GameObject.Find("Canvas").transform.FindChild("PanelLoading").gameObject.SetActive(true);
 
-        WWW www;
-		www = new WWW("https://www.game-server.example/triadb_php/crypt_key.php");
+        WWW www = new WWW("https://www.game-server.example/triadb_php/crypt_key.php");
 		yield return www;
 		if (www.text == "-1")
 		{
@@ -869,8 +862,7 @@ public class LobbyScript : MonoBehaviour {
 
         GameObject.Find("Canvas").transform.FindChild("PanelLoading").gameObject.SetActive(true);
 
-        WWW www;
-		www = new WWW("https://www.game-server.example/triadb_php/crypt_key.php");
+        WWW www = new WWW("https://www.game-server.example/triadb_php/crypt_key.php");
 		yield return www;
 		if (www.text == "-1")
 		{

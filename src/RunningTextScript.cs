@@ -25,12 +25,12 @@ public class RunningTextScript : MonoBehaviour
 		GetComponent<Text> ().text = startValue + "";
 		fromValue = startValue;
 		toValue = endValue;
-		secondsTotal = float.Parse (secondsDuration + "");
+		secondsTotal = secondsDuration;
 		if (toValue - fromValue < 100) {
 			itinerations = Mathf.Max(1, Mathf.Abs(toValue - fromValue));
 		}
-		waitingTick = float.Parse (secondsDuration + "") / itinerations;
-		valuesTick = (int)(((float)toValue - (float)fromValue) / itinerations);
+		waitingTick = secondsDuration / itinerations;
+		valuesTick = (int)((toValue - fromValue) / itinerations);
 		waitBeforeStart = secondsBeforeStart;
 		accumulatedTime = 0f;
 		accumulatedValue = fromValue;

@@ -57,7 +57,7 @@ public class ShopScript : MonoBehaviour {
     public void GetACard()
     {
         cardPrefab.SetActive(true);
-        int lcard = (int)UnityEngine.Random.Range(0, collectionSplit.Length);
+        int lcard = UnityEngine.Random.Range(0, collectionSplit.Length);
         Card scard = XmlReaderScript.getCardFromID("" + lcard);
         cardPrefab.GetComponent<CardScript>().setCard(scard);
     }
@@ -66,7 +66,7 @@ public class ShopScript : MonoBehaviour {
     {
         int profility = UnityEngine.Random.Range(0, 3000);
 
-        AnalyticsResult result= Analytics.CustomEvent("BuyPack", new Dictionary<string, object>()
+        Analytics.CustomEvent("BuyPack", new Dictionary<string, object>()
         {
             {"user", ""+PlayerPrefs.GetInt("Id")},
             {"type", "Basic"}
@@ -99,7 +99,7 @@ public class ShopScript : MonoBehaviour {
     {
         int profility = UnityEngine.Random.Range(0, 100);
 
-        AnalyticsResult result = Analytics.CustomEvent("BuyPack", new Dictionary<string, object>()
+        Analytics.CustomEvent("BuyPack", new Dictionary<string, object>()
         {
             {"user", ""+PlayerPrefs.GetInt("Id")},
             {"type", "Rare"}
@@ -124,7 +124,7 @@ public class ShopScript : MonoBehaviour {
     public Card OpenEpicPack()
     {
         Card bought;
-        AnalyticsResult result = Analytics.CustomEvent("BuyPack", new Dictionary<string, object>()
+        Analytics.CustomEvent("BuyPack", new Dictionary<string, object>()
         {
             {"user", ""+PlayerPrefs.GetInt("Id")},
             {"type", "Epic"}
@@ -261,7 +261,7 @@ public class ShopScript : MonoBehaviour {
                 SaveShop();
                 PlayMoneySound();
 
-                AnalyticsResult result = Analytics.CustomEvent("BuyGold", new Dictionary<string, object>()
+                Analytics.CustomEvent("BuyGold", new Dictionary<string, object>()
                 {
                     {"user", ""+PlayerPrefs.GetInt("Id")},
                     {"quantity", ""+gold}
@@ -281,7 +281,7 @@ public class ShopScript : MonoBehaviour {
                 PlayerPrefs.Save();
                 SaveShop();
                 PlayMoneySound();
-                AnalyticsResult result = Analytics.CustomEvent("BuyGold", new Dictionary<string, object>()
+                Analytics.CustomEvent("BuyGold", new Dictionary<string, object>()
                 {
                     {"user", ""+PlayerPrefs.GetInt("Id")},
                     {"quantity", ""+gold}
@@ -301,7 +301,7 @@ public class ShopScript : MonoBehaviour {
                 PlayerPrefs.Save();
                 SaveShop();
                 PlayMoneySound();
-                AnalyticsResult result = Analytics.CustomEvent("BuyGold", new Dictionary<string, object>()
+                Analytics.CustomEvent("BuyGold", new Dictionary<string, object>()
                 {
                     {"user", ""+PlayerPrefs.GetInt("Id")},
                     {"quantity", ""+gold}
@@ -363,7 +363,7 @@ public class ShopScript : MonoBehaviour {
             PlayerPrefs.Save();
             SaveShop();
 
-            AnalyticsResult result = Analytics.CustomEvent("BuyCard", new Dictionary<string, object>()
+            Analytics.CustomEvent("BuyCard", new Dictionary<string, object>()
             {
                 {"user", ""+PlayerPrefs.GetInt("Id")},
                 {"type", "Basic"}
@@ -377,7 +377,7 @@ public class ShopScript : MonoBehaviour {
             PlayerPrefs.SetInt("Gem", PlayerPrefs.GetInt("Gem") - 600);
             PlayerPrefs.Save();
             SaveShop();
-            AnalyticsResult result = Analytics.CustomEvent("BuyCard", new Dictionary<string, object>()
+            Analytics.CustomEvent("BuyCard", new Dictionary<string, object>()
             {
                 {"user", ""+PlayerPrefs.GetInt("Id")},
                 {"type", "Rare"}
@@ -391,7 +391,7 @@ public class ShopScript : MonoBehaviour {
             PlayerPrefs.SetInt("Gem", PlayerPrefs.GetInt("Gem") - 2000);
             PlayerPrefs.Save();
             SaveShop();
-            AnalyticsResult result = Analytics.CustomEvent("BuyCard", new Dictionary<string, object>()
+            Analytics.CustomEvent("BuyCard", new Dictionary<string, object>()
             {
                 {"user", ""+PlayerPrefs.GetInt("Id")},
                 {"type", "Epic"}
@@ -516,7 +516,7 @@ public class ShopScript : MonoBehaviour {
             PlayerPrefs.Save();
             SaveShop();
             RegisterInappFunc(1);
-            AnalyticsResult result = Analytics.CustomEvent("BuyGems", new Dictionary<string, object>()
+            Analytics.CustomEvent("BuyGems", new Dictionary<string, object>()
             {
                 {"quantity", "200"}
             });
@@ -533,7 +533,7 @@ public class ShopScript : MonoBehaviour {
             PlayerPrefs.Save();
             SaveShop();
             RegisterInappFunc(2);
-            AnalyticsResult result = Analytics.CustomEvent("BuyGems", new Dictionary<string, object>()
+            Analytics.CustomEvent("BuyGems", new Dictionary<string, object>()
             {
                 {"quantity", "1000"}
             });
@@ -550,7 +550,7 @@ public class ShopScript : MonoBehaviour {
             PlayerPrefs.Save();
             SaveShop();
             RegisterInappFunc(3);
-            AnalyticsResult result = Analytics.CustomEvent("BuyGems", new Dictionary<string, object>()
+            Analytics.CustomEvent("BuyGems", new Dictionary<string, object>()
             {
                 {"quantity", "5000"}
             });
@@ -569,7 +569,7 @@ public class ShopScript : MonoBehaviour {
             CheckSpecialOffer();
             SaveShop();
             RegisterInappFunc(4);
-            AnalyticsResult result = Analytics.CustomEvent("BuyStarterPack", new Dictionary<string, object>()
+            Analytics.CustomEvent("BuyStarterPack", new Dictionary<string, object>()
             {
                 {"quantity", "1"}
             });

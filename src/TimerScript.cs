@@ -98,8 +98,8 @@ public class TimerScript : MonoBehaviour
     private void InitiateCountdown()
     {        
         guiTime = (int)Time.time - startTime;
-        restSeconds = (countDownSeconds - guiTime);
-        roundedRestSeconds = Mathf.CeilToInt((float)restSeconds);
+        restSeconds = countDownSeconds - guiTime;
+        roundedRestSeconds = Mathf.CeilToInt(restSeconds);
         // Since the maximum is the value itself, this only raises negatives to 0. For example, 10
         // seconds started at 3.7 gives a start of 3, and at 14.2 the remainder is -1, shown as 0.
         roundedRestSeconds = Mathf.Clamp(roundedRestSeconds, 0, roundedRestSeconds);       

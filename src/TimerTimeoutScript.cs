@@ -43,8 +43,8 @@ public class TimerTimeoutScript : MonoBehaviour {
     private void InitiateCountdown()
     {
         guiTime = (int)Time.time - startTime;
-        restSeconds = (countDownSeconds - guiTime);
-        roundedRestSeconds = Mathf.CeilToInt((float)restSeconds);
+        restSeconds = countDownSeconds - guiTime;
+        roundedRestSeconds = Mathf.CeilToInt(restSeconds);
         // Only raises negative remainders to 0.
         roundedRestSeconds = Mathf.Clamp(roundedRestSeconds, 0, roundedRestSeconds);
        

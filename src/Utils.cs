@@ -217,7 +217,7 @@ public static class Utils {
 
 	private static void ShowDialog(string prefabName, string title, string content) {
 		Debug.Log(prefabName + ": " + title + " - " + content);
-		GameObject dialog = (GameObject)UnityEngine.Object.Instantiate(Resources.Load(prefabName) as GameObject);
+		GameObject dialog = UnityEngine.Object.Instantiate(Resources.Load(prefabName) as GameObject);
 		dialog.transform.SetParent(GameObject.Find("Canvas").transform, false);
 		dialog.GetComponent<GenericAlertScript>().CreateAlert(title, content);
 	}
