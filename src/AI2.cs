@@ -26,7 +26,7 @@ public class AI2 : MonoBehaviour
 
     public static int[] GetAIMove(GameObject Hand, GameObject BoardInput, int[] elementsFB) {
 
-        #region PlayerPrefsReloaded
+        #region INPUTS
         Board = BoardInput;
         elements = elementsFB;
         #endregion
@@ -187,7 +187,7 @@ public class AI2 : MonoBehaviour
         score -= card.GetSkillValue("WEAKNESS") * 4;
         score -= card.GetSkillValue("PIERCE") * 4;
 
-        // Se ci sono piÃ¹ di 2 caselle libere considera la rarita della carta 
+        // Se ci sono più di 2 caselle libere considera la rarita della carta 
         if (boardFreeSlots.Count > 2) {
             score -= card.rarity * 2;
         }

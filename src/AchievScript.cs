@@ -323,7 +323,7 @@ public class AchievScript : MonoBehaviour
             www = new WWW(call + "&crypt=" + Utils.GeneratePass(call));
             yield return www;
 
-            Debug.Log("RegisterServerCoroutine " + www.text);
+            Debug.Log("SetAchiev " + www.text);
             if (www.text == "-1" || www.text == "-2" || www.text == "-3" || www.text == "-4") {
                 SceneManager.LoadScene("Login");
             }

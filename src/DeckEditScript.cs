@@ -183,21 +183,21 @@ public class DeckEditScript : MonoBehaviour
 
     public bool isCardToShow(int id)
     {
-        Card temp = XmlReaderScript.getCardFromID(id);
-        if (!filters[temp.rarity] && isRarityFilterActive)
+        Card card = XmlReaderScript.getCardFromID(id);
+        if (!filters[card.rarity] && isRarityFilterActive)
             return false;
-        if (!filters[temp.level + 3] && isLevelFilterActive)
+        if (!filters[card.level + 3] && isLevelFilterActive)
             return false;
         if(isAbilityFilterActive)
         {
             bool isCorrectAbility = false;
-            if (filters[6] && temp.GetSkillValue("FIRE") > 0) isCorrectAbility = true;
-            if (filters[11] && temp.GetSkillValue("WATER") > 0) isCorrectAbility = true;
-            if (filters[7] && temp.GetSkillValue("ARMOR") > 0) isCorrectAbility = true;
-            if (filters[8] && temp.GetSkillValue("PIERCE") > 0) isCorrectAbility = true;
-            if (filters[9] && temp.GetSkillValue("GROWTH") > 0) isCorrectAbility = true;
-            if (filters[10] && temp.GetSkillValue("WEAKNESS") > 0) isCorrectAbility = true;
-            if (filters[12] && temp.life == 0) isCorrectAbility = true;
+            if (filters[6] && card.GetSkillValue("FIRE") > 0) isCorrectAbility = true;
+            if (filters[11] && card.GetSkillValue("WATER") > 0) isCorrectAbility = true;
+            if (filters[7] && card.GetSkillValue("ARMOR") > 0) isCorrectAbility = true;
+            if (filters[8] && card.GetSkillValue("PIERCE") > 0) isCorrectAbility = true;
+            if (filters[9] && card.GetSkillValue("GROWTH") > 0) isCorrectAbility = true;
+            if (filters[10] && card.GetSkillValue("WEAKNESS") > 0) isCorrectAbility = true;
+            if (filters[12] && card.life == 0) isCorrectAbility = true;
             if (!isCorrectAbility)
                 return false;
         }
@@ -238,20 +238,20 @@ public class DeckEditScript : MonoBehaviour
         {
             last = foundCollectionSplit.Length;
         }
-        int i2 = 0;
+        int slot = 0;
         for (int i = first; i < last; i++)
         {
-            GameObject cardObj = CollectionHolder.transform.GetChild(i2).gameObject;
+            GameObject cardObj = CollectionHolder.transform.GetChild(slot).gameObject;
             cardObj.SetActive(true);
-            i2++;
+            slot++;
             Card cardTemp = XmlReaderScript.getCardFromID("" + foundCollectionSplit[i]);
             cardObj.GetComponent<CardScript>().setCard(cardTemp);
             cardObj.transform.Find("Front").Find("TextQuantity").GetComponent<Text>().text = collectionSplit[foundCollectionSplit[i]] + "x";
             cardObj.transform.Find("Front").Find("TextQuantity").gameObject.SetActive(true);
             bool cardInDeck = false;
-            for (int i3 = 0; i3 < DeckHolder.transform.childCount; i3++)
+            for (int j = 0; j < DeckHolder.transform.childCount; j++)
             {
-                if (DeckHolder.transform.GetChild(i3).gameObject.activeSelf && cardTemp.id == DeckHolder.transform.GetChild(i3).GetComponent<CardScript>().card.id)
+                if (DeckHolder.transform.GetChild(j).gameObject.activeSelf && cardTemp.id == DeckHolder.transform.GetChild(j).GetComponent<CardScript>().card.id)
                 {
                     cardInDeck = true;
                 }
@@ -396,12 +396,12 @@ public class DeckEditScript : MonoBehaviour
         if (DeckHolder.transform.childCount == 15)
         {
             string result = string.Empty;
-            Card[] Mytemp = new Card[15];
+            Card[] cardsInDeck = new Card[15];
             for (int i = 0; i < DeckHolder.transform.childCount; i++)
             {
-                Mytemp[i] = DeckHolder.transform.GetChild(i).GetComponent<CardScript>().card;
+                cardsInDeck[i] = DeckHolder.transform.GetChild(i).GetComponent<CardScript>().card;
             }
-            var query = from s in Mytemp
+            var query = from s in cardsInDeck
                         orderby s.rarity descending, s.level descending, s.id descending
                         select s.id;
             foreach (int c in query)

@@ -12,13 +12,13 @@ public static class Extension
             p_image.color = __alpha;
         }
     }
-    public static void SetTransparency(this Text p_image, float p_transparency)
+    public static void SetTransparency(this Text p_text, float p_transparency)
     {
-        if (p_image != null)
+        if (p_text != null)
         {
-            Color __alpha = p_image.color;
+            Color __alpha = p_text.color;
             __alpha.a = p_transparency;
-            p_image.color = __alpha;
+            p_text.color = __alpha;
         }
     }
 }

@@ -134,9 +134,9 @@ public class ForgeScript : MonoBehaviour {
             {
                 Debug.Log("ISCARDINDECK");
                 
-                string updatedDeck2 = Utils.replaceCardInDeck(Slot1.transform.GetComponentInChildren<CardScript>().card.id, Slot1.transform.GetComponentInChildren<CardScript>().card.id + 1, PlayerPrefs.GetString("Deck0"));
-                Debug.Log("updatedDeck2 " + updatedDeck2);
-                PlayerPrefs.SetString("Deck0", updatedDeck2);
+                string updatedDeck = Utils.replaceCardInDeck(Slot1.transform.GetComponentInChildren<CardScript>().card.id, Slot1.transform.GetComponentInChildren<CardScript>().card.id + 1, PlayerPrefs.GetString("Deck0"));
+                Debug.Log("updatedDeck " + updatedDeck);
+                PlayerPrefs.SetString("Deck0", updatedDeck);
             }
             Analytics.CustomEvent("Evolve", new Dictionary<string, object>
 
@@ -182,10 +182,10 @@ public class ForgeScript : MonoBehaviour {
                 {
                     PlayerPrefsElite.SetInt("MaxL", PlayerPrefsElite.GetInt("MaxL") + 1);
                 }
-                string aux = www.text;
+                string idKey = www.text;
                 string call = "https://www.cardgame.example/api/updateGeneric.php?id=" + PlayerPrefs.GetInt("Id") + "&collection=" + PlayerPrefs.GetString("Collection") +
                     "&gold=" + PlayerPrefs.GetInt("Gold") + "&deck0=" + PlayerPrefs.GetString("Deck0") +
-                    "&id_key=" + aux + "&key=" + Utils.GeneratePass(aux) + "&forge=1&evoMaxLevel=" + PlayerPrefs.GetInt("MaxL", 0);
+                    "&id_key=" + idKey + "&key=" + Utils.GeneratePass(idKey) + "&forge=1&evoMaxLevel=" + PlayerPrefs.GetInt("MaxL", 0);
                 www = new WWW(call+"&crypt="+Utils.GeneratePass(call));
 
                 yield return www;

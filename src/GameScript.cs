@@ -33,7 +33,7 @@ public class GameScript : MonoBehaviour {
 	private int enemyID = -1;
 	private int eloRemovedPrev = 0;
 
-	private bool isurr = false;
+	private bool isSurrendered = false;
 
 	private bool hasRejoined = false;
 
@@ -1062,7 +1062,7 @@ public class GameScript : MonoBehaviour {
 
 		Debug.Log("--- END CHECK CARD ---");
 		UpdatePoints();
-		CheckFullChess();
+		CheckFullBoard();
 
 		if(!isMultiplayer && EnemyHand.transform.childCount == 0 && PlayerHand.transform.childCount == 0){
 			Debug.Log("Is Game Over");
@@ -1234,7 +1234,7 @@ public class GameScript : MonoBehaviour {
 		
 		GameObject.Find("GameOverPanel").GetComponent<Button>().interactable = true;
 
-		if(!isurr){
+		if(!isSurrendered){
 			if(Chartboost.hasRewardedVideo(ChartboostSDK.CBLocation.GameOver) || Advertisement.IsReady("rewardedVideo")){
 				VideoRewordButton.interactable = true;
 			}
@@ -1500,7 +1500,7 @@ public class GameScript : MonoBehaviour {
 		checkingSide--;
 	}
 
-	private void CheckFullChess(){
+	private void CheckFullBoard(){
 		//if there is none not free cell this means that is gameover
 		for(int i=0;i<GameObject.Find("GamingBoard").transform.childCount;i++){
 			if(GameObject.Find("GamingBoard").transform.GetChild(i).childCount == 0){
@@ -1662,7 +1662,7 @@ public class GameScript : MonoBehaviour {
 	}
 
 	public void SendSurrenderFunc(){
-		isurr = true;
+		isSurrendered = true;
 		if(isMultiplayer){
 			ScenePhotonView.RPC("SendSurrender", PhotonTargets.OthersBuffered);
 		}

@@ -46,10 +46,10 @@ public class LadderScript : MonoBehaviour {
 	void Start () {
 		
 	}
-	void OnApplicationFocus(bool pauseState)
+	void OnApplicationFocus(bool hasFocus)
 	{
 		// Reloads the ladder each time the app regains focus.
-		if (pauseState) {
+		if (hasFocus) {
 			StartCoroutine ("getLadderData");
 		}
 	}
@@ -70,10 +70,10 @@ public class LadderScript : MonoBehaviour {
 			Debug.Log ("LadderData OK");
 			container.SetActive(true);
 			containerMe.SetActive(true);
-			string myItem = w.text;
-			myItem = "{\"items\": " + myItem + "}";
-			LadderObject item = LadderObject.CreateFromJSON (myItem);
-			LadderItem myRow=FindMyRow(item);
+			string json = w.text;
+			json = "{\"items\": " + json + "}";
+			LadderObject ladder = LadderObject.CreateFromJSON (json);
+			LadderItem myRow=FindMyRow(ladder);
 			// FindMyRow returns null when the player's Id is absent: no row is marked as the player's.
 			if(myRow != null){
 				PlayerPrefsElite.SetInt("LadderPos", int.Parse(myRow.rank2));
@@ -81,10 +81,10 @@ public class LadderScript : MonoBehaviour {
 			// Fills existing child rows in order; rows beyond the item count are hidden, and items
 			// beyond the row count are not shown.
 			for(int i=0; i<container.transform.childCount; i++){
-				if(i < item.items.Length){
+				if(i < ladder.items.Length){
 					container.transform.GetChild(i).gameObject.SetActive(true);
-					container.transform.GetChild(i).GetComponent<LadderItemScript>().setInfo(item.items[i].rank2,item.items[i].Elo,item.items[i].Name,false);
-					if(myRow != null && item.items[i].ID == myRow.ID){
+					container.transform.GetChild(i).GetComponent<LadderItemScript>().setInfo(ladder.items[i].rank2,ladder.items[i].Elo,ladder.items[i].Name,false);
+					if(myRow != null && ladder.items[i].ID == myRow.ID){
 						container.transform.GetChild(i).GetComponent<LadderItemScript>().setMe();
 					}
 				}

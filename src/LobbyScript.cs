@@ -278,9 +278,9 @@ public class LobbyScript : MonoBehaviour {
         
     }
 
-	void OnApplicationFocus(bool pauseState) {
+	void OnApplicationFocus(bool hasFocus) {
         
-        if (pauseState)
+        if (hasFocus)
         {
             Debug.Log("OnApplicationFocus");
             if (isSharing)
@@ -621,7 +621,7 @@ public class LobbyScript : MonoBehaviour {
             www = new WWW(call + "&crypt=" + Utils.GeneratePass(call));
 
             yield return www;
-            Debug.Log("SaveWheel " + www.text);
+            Debug.Log("SaveDaily " + www.text);
 
             if (www.text != "OK")
             {
@@ -714,7 +714,7 @@ public class LobbyScript : MonoBehaviour {
         WWW www = new WWW("https://www.game-server.example/triadb_php/register_mail.php?id=" + PlayerPrefs.GetInt("Id") + "&mail=" + WWW.EscapeURL(mailInput.text.ToLower()));
 
         yield return www;
-        Debug.Log("RegisterServerCoroutine " + www.text);
+        Debug.Log("RegisterMailCoroutine " + www.text);
 
 
         mailButton.interactable = true;

@@ -75,11 +75,11 @@ public class PlayerStatScript : MonoBehaviour
 			Debug.Log ("LadderData OK");
 			string json = www.text;
 			json = "{\"items\": "+json+"}";
-			LadderObject newMatches = LadderObject.CreateFromJSON (json);
-			LadderItem item = FindMyRow (newMatches);
-			if (item != null) {
-				PlayerPrefsElite.SetInt ("LadderPos", int.Parse(item.rank2));
-				rank.text = "#" + item.rank2;
+			LadderObject ladder = LadderObject.CreateFromJSON (json);
+			LadderItem myRow = FindMyRow (ladder);
+			if (myRow != null) {
+				PlayerPrefsElite.SetInt ("LadderPos", int.Parse(myRow.rank2));
+				rank.text = "#" + myRow.rank2;
 			}
 		}
 		particleLoading.SetActive (false);

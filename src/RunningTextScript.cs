@@ -11,7 +11,7 @@ public class RunningTextScript : MonoBehaviour
 	private float accumulatedTime;
 	private int accumulatedValue;
 	private int waitBeforeStart;
-	private float itinerations = 100f;
+	private float iterations = 100f;
 
 	public void TestStartRun(){
 		StartRun (30, 70, 1, 1);
@@ -27,10 +27,10 @@ public class RunningTextScript : MonoBehaviour
 		toValue = endValue;
 		secondsTotal = secondsDuration;
 		if (toValue - fromValue < 100) {
-			itinerations = Mathf.Max(1, Mathf.Abs(toValue - fromValue));
+			iterations = Mathf.Max(1, Mathf.Abs(toValue - fromValue));
 		}
-		waitingTick = secondsDuration / itinerations;
-		valuesTick = (int)((toValue - fromValue) / itinerations);
+		waitingTick = secondsDuration / iterations;
+		valuesTick = (int)((toValue - fromValue) / iterations);
 		waitBeforeStart = secondsBeforeStart;
 		accumulatedTime = 0f;
 		accumulatedValue = fromValue;

@@ -64,7 +64,7 @@ public class ShopScript : MonoBehaviour {
 
     public Card OpenBasicPack()
     {
-        int profility = UnityEngine.Random.Range(0, 3000);
+        int roll = UnityEngine.Random.Range(0, 3000);
 
         Analytics.CustomEvent("BuyPack", new Dictionary<string, object>()
         {
@@ -74,13 +74,13 @@ public class ShopScript : MonoBehaviour {
 
 
         Card bought;
-        if (profility == 0)
+        if (roll == 0)
         {
             Debug.Log("Found Epic");
             bought=XmlReaderScript.pickRandomEpic();
             cardFound = 3;
         }
-        else if (profility <=45)
+        else if (roll <=45)
         {
             Debug.Log("Found Rare");
             bought = XmlReaderScript.pickRandomRare();
@@ -97,7 +97,7 @@ public class ShopScript : MonoBehaviour {
     }
     public Card OpenSpecialPack()
     {
-        int profility = UnityEngine.Random.Range(0, 100);
+        int roll = UnityEngine.Random.Range(0, 100);
 
         Analytics.CustomEvent("BuyPack", new Dictionary<string, object>()
         {
@@ -106,7 +106,7 @@ public class ShopScript : MonoBehaviour {
         });
 
         Card bought;
-        if (profility == 0)
+        if (roll == 0)
         {
             Debug.Log("Found Epic");
             bought = XmlReaderScript.pickRandomEpic();
