@@ -95,8 +95,8 @@ public class Card {
 	/// <returns>The rarity string.</returns>
 	public string GetRarityString()
 	{
-		if (rarity == 0) return "Common"; 
-		if (rarity == 1) return "Rare"; 
+		if (rarity == Rarity.Common) return "Common"; 
+		if (rarity == Rarity.Rare) return "Rare"; 
 		return "Epic";
 	}
 }

@@ -220,7 +220,7 @@ public class CardScript : MonoBehaviour {
 
         // Rarity 0, 1 and 2 pick the common, rare and epic art; any other rarity keeps the
         // previous border, with both star rows left hidden.
-        if (card.rarity == 0) {
+        if (card.rarity == Rarity.Common) {
             transform.FindChild("Front").FindChild("Border").GetComponent<Image>().sprite = Resources.Load<Sprite>("border_comm");
             if (card.level > 0) {
                 for (int i = 0; i < transform.FindChild("Front").FindChild("Stars1").childCount; i++) {
@@ -237,7 +237,7 @@ public class CardScript : MonoBehaviour {
             }
         }
 
-        if (card.rarity == 1) {
+        if (card.rarity == Rarity.Rare) {
             transform.FindChild("Front").FindChild("Border").GetComponent<Image>().sprite = Resources.Load<Sprite>("border_rare");
             if (card.level > 0) {
                 for (int i = 0; i < transform.FindChild("Front").FindChild("Stars1").childCount; i++) {
@@ -253,7 +253,7 @@ public class CardScript : MonoBehaviour {
             }
         }
 
-        if (card.rarity == 2) {
+        if (card.rarity == Rarity.Epic) {
             transform.FindChild("Front").FindChild("Border").GetComponent<Image>().sprite = Resources.Load<Sprite>("border_epic");
             if (card.level > 0) {
                 for (int i = 0; i < transform.FindChild("Front").FindChild("Stars1").childCount; i++) {

@@ -73,7 +73,7 @@ public class ForgeScript : MonoBehaviour {
         AdaptedPrefab.transform.localScale = new Vector3(1f, 1f, 1f);
         AdaptedPrefab.transform.Find("Front").Find("TextQuantity").gameObject.SetActive(false);
         Slot2.gameObject.SetActive(true);
-        if (cardToUpgrade.rarity == 0)
+        if (cardToUpgrade.rarity == Rarity.Common)
         {
             if (cardToUpgrade.level == 0)
             {
@@ -84,7 +84,7 @@ public class ForgeScript : MonoBehaviour {
                 ForgeCost.text = "500";
             }
         }
-        if (cardToUpgrade.rarity == 1)
+        if (cardToUpgrade.rarity == Rarity.Rare)
         {
             if (cardToUpgrade.level == 0)
             {
@@ -95,7 +95,7 @@ public class ForgeScript : MonoBehaviour {
                 ForgeCost.text = "1000";
             }
         }
-        if (cardToUpgrade.rarity == 2)
+        if (cardToUpgrade.rarity == Rarity.Epic)
         {
             if (cardToUpgrade.level == 0)
             {

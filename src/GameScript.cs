@@ -970,7 +970,7 @@ public class GameScript : MonoBehaviour {
 	private IEnumerator FireParticleOnPlayed(Card played, int position){
 		bool effectFired = false;
 		//EPIC
-		if(played.rarity == 2){
+		if(played.rarity == Rarity.Epic){
 			effectFired = true;
 			GameObject.Find("GamingBoard").GetComponent<DOTweenAnimation>().DORestartById("shake");
 			GameObject.Find("GamingBoard").transform.GetChild(position-1).GetComponentInChildren<CardScript>().EpicParticle();

@@ -407,11 +407,11 @@ public class ShopScript : MonoBehaviour {
         }
         panelNewCard.SetActive(true);
         cardPrefab.GetComponent<CardScript>().setCard(opened);
-        if (opened.rarity == 0)
+        if (opened.rarity == Rarity.Common)
         {
             particleComm.SetActive(true);
         }
-        else if (opened.rarity == 1)
+        else if (opened.rarity == Rarity.Rare)
         {
             particleRare.SetActive(true);
         }
