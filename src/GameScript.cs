@@ -189,8 +189,7 @@ public class GameScript : MonoBehaviour {
 			EnemyNameText.text = String.Empty;
 			EnemyNameText.DOText(GameModeScript.cpuName, 3f, true, ScrambleMode.Uppercase, null).SetDelay(3f);
 
-			String tmpR = Utils.GetRankFromElo(GameModeScript.cpuElo)+String.Empty;
-			EnemyRank.DOText(tmpR, 3f, true, ScrambleMode.Numerals, null).SetDelay(3f);
+			EnemyRank.DOText(Utils.GetRankFromElo(GameModeScript.cpuElo)+String.Empty, 3f, true, ScrambleMode.Numerals, null).SetDelay(3f);
 
 			EnemyBadge.sprite = Utils.GetBadgeFromRank(Utils.GetRankFromElo(GameModeScript.cpuElo));
 			enemyElo = GameModeScript.cpuElo;
@@ -531,8 +530,7 @@ public class GameScript : MonoBehaviour {
 			EnemyNameText.text = String.Empty;
 			EnemyNameText.DOText(enemyName.ToUpper(), 3f, true, ScrambleMode.Uppercase, null).SetDelay(3f);
 
-			String tmp = Utils.GetRankFromElo(enemyElo)+String.Empty;
-			EnemyRank.DOText(tmp, 3f, true, ScrambleMode.Numerals, null).SetDelay(3f);
+			EnemyRank.DOText(Utils.GetRankFromElo(enemyElo)+String.Empty, 3f, true, ScrambleMode.Numerals, null).SetDelay(3f);
 
 			EnemyBadge.sprite = Utils.GetBadgeFromRank(Utils.GetRankFromElo(enemyElo));
 		}
